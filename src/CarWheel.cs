@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class CarWheel : MonoBehaviour {
+    private float m_fTurnSpeed;
+    private bool isTuring;
+
+    private Transform m_Trans;
+
+    public CarWheel()
+    {
+    }
+
+    // Use this for initialization
+    public void Awake () {
+		m_fTurnSpeed = 54.000004f;
+        m_Trans = this.transform;
+    }
+
+	public void UpdateSpeed(float Speed)
+	{
+		m_fTurnSpeed = 180 * Speed * 0.3f;
+	}
+
+    public void StartTurn()
+    {
+        isTuring = true;
+    }
+
+    public void StopTurn()
+    {
+        isTuring = false;
+    }
+
+    // Update is called once per frame
+    private void Update () {
+        if (isTuring)
+        {
+            m_Trans.Rotate(m_fTurnSpeed * Time.deltaTime , 0, 0,Space.Self);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace VELMENEX.SDK.redsystem
+{
+    public class ChannelPromo : MonoBehaviour
+    {
+    }
+}

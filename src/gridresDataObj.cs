@@ -1,0 +1,7 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class gridresDataObj : Table2<gridresData> {
+
+}
