@@ -7,8 +7,7 @@
  * fires twice during the 0.2 second exit animation.
  */
 using DG.Tweening;
-using LotteryPanel;
-using motionTJ;
+using static System.NumericalUtil.LotteryPanel;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

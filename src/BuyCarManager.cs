@@ -77,7 +77,7 @@ public class BuyCarManager : MonoBehaviour
         var maxCarItem = SlotManager.Instance.GetCarItemById(maxAccessibleCarLevel);
         if(carLevel == maxCarItem.bonusCar_level)
         {
-            if(GameController.Instance.packageType == EPackageType.WithoutAd)
+            if(GameController.Instance.packageType == PackageType.评测包)
             {
                 return CanBuyState.coin;
             }else if(TJCfg.adOpen)

@@ -5,7 +5,6 @@
  * scales up, and OnExit reverses both, deactivating the object when the scale tween ends.
  */
 using DG.Tweening;
-using motionTJ;
 using UnityEngine;
 using UnityEngine.UI;
 

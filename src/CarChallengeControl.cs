@@ -3,15 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 
-public enum WeatherType
-{
-    normal,
-    night,
-    rain,
-    snow,
-    wind
-}
-
 public class CarChallengeControl : MonoBehaviour {
 
     public Light dirLight;

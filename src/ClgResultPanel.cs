@@ -7,7 +7,6 @@
  * interstitial ads, using limits that Start reads from online parameters.
  */
 using DG.Tweening;
-using motionTJ;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -141,7 +141,7 @@ public class GamePanel : BasePanel {
     void GameProgress()
     {
         carDeltaPos = carTrans.position - startPos;
-        if (gameModel == GameModel.main || gameModel == GameModel.Multiplayer)
+        if (gameModel == GameModel.normal || gameModel == GameModel.Multiplayer)
         {
             float progress = Mathf.Clamp((Mathf.Abs(carDeltaPos.x) + Mathf.Abs(carDeltaPos.z)) / totalGrogress,0,1);
             grogressTxt.text = (progress * 100).ToString("f0") + "%";
@@ -193,7 +193,7 @@ public class GamePanel : BasePanel {
             ChangeGuideToLeft();
         }
         TimerTxt.enabled = false;
-        if (gameModel == GameModel.main)
+        if (gameModel == GameModel.normal)
         {
             GameController.Instance.mapCreater.SureCarStart();
             isGameStart = true;
@@ -287,7 +287,7 @@ public class GamePanel : BasePanel {
                 videoIcon.SetActive(true);
             StopCoroutine(ContinueTimer());
                 isContinue = true;
-                if (GameContrl.gameModel == GameModel.main)
+                if (GameContrl.gameModel == GameModel.normal)
                 {
                     GameContrl.mapCreater.ContinueGame();
                 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.NumericalUtil;
-using CurrencyEffect_JALMETRA;
 using DG.Tweening;
 
 public class LevelUpPanel : BasePanel
@@ -151,7 +150,7 @@ public class LevelUpPanel : BasePanel
         {
             CurrencyEffect.PlayEffect(CurrencyEffect.CurrencyType.diamond, 100, rewardBtn.transform.position);
         }
-        GameController.EventDispatcher.DispatchEvent<double>(EventType.event_updatecoin, GameData.Instance.coinNum);
+        GameController.EventDispatcher.DispatchEvent<double>(GameEvent.event_updatecoin, GameData.Instance.coinNum);
         OnExit();
 
         MrAdManager.Event("gold_get", "fromlevel", coinNum.ToString());
@@ -179,7 +178,7 @@ public class LevelUpPanel : BasePanel
             {
                 CurrencyEffect.PlayEffect(CurrencyEffect.CurrencyType.diamond, 100, doubleBtn.transform.position);
             }
-            GameController.EventDispatcher.DispatchEvent<double>(EventType.event_updatecoin, GameData.Instance.coinNum);
+            GameController.EventDispatcher.DispatchEvent<double>(GameEvent.event_updatecoin, GameData.Instance.coinNum);
             OnExit();
 
             MrAdManager.Event("gold_get", "fromlevel", (coinNum * 2).ToString());

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.NumericalUtil;
 using DG.Tweening;
 using Newtonsoft.Json;
 using VELMENEX;

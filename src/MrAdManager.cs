@@ -13,7 +13,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using TJ.Net;
 using UnityEngine.UI;
 
 public class MrAdManager : MonoBehaviour {

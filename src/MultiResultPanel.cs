@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using GameEventCenter;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -33,7 +33,7 @@ public static class MyExtension
         return Quaternion.LookRotation(angle).eulerAngles;
     }
     // 数值的字符串美化
-    public static string FormatNum(decimal coin,int fixNum)
+    public static string FormatNum(this decimal coin,int fixNum = 2)
     {
         string outStr = string.Empty;
         string formatStr = "f" + fixNum.ToString();
@@ -80,7 +80,7 @@ public static class MyExtension
         return outStr;
     }
 
-    public static string DistanceToString(float roadlength)
+    public static string DistanceToString(this float roadlength)
     {
         string outStr = string.Empty;
 

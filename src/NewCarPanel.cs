@@ -85,7 +85,7 @@ public class NewCarPanel : BasePanel
         if (carItem.ID >= 7)
         {
             isBigSeven = true;
-            if (GameController.Instance.packageType == GameController.packageStyle.latestVersion)
+            if (GameController.Instance.packageType == PackageType.评测包)
             {
                 diamondReward.SetActive(false);
                 freeBtn.gameObject.SetActive(false);

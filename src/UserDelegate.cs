@@ -6,3 +6,6 @@ using UnityEngine;
 
 public delegate void UserDelegateFun(UserDelegateTriggle triggle,params object[] args);
 public delegate void UserDelegateLinkerFun(UserDelegateTriggleLinker triggleLinker,params object[] args);
+
+public class UserDelegateTriggle { }
+public class UserDelegateTriggleLinker { }

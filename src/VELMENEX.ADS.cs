@@ -29,7 +29,8 @@ public static class TJAds
         RIGHT = 5,
         CENTER = 17,
         TOP = 48,
-        BOTTOM = 80
+        BOTTOM = 80,
+        place11 = BOTTOM | CENTER
     }
 
     public enum Tag

@@ -3,7 +3,7 @@
  * nofillCallback when no ad is available.
  */
 using System;
-using VELMENEX.SDK.oppo;
+using mobad = VELMENEX.SDK.oppo.mobad;
 using UnityEngine;
 using UnityEngine.UI;
 

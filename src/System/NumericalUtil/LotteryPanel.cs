@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using System;
-using CurrencyEffect_JALMETRA;
 
 namespace System.NumericalUtil
 {
@@ -16,8 +15,8 @@ namespace System.NumericalUtil
         public Button openDescBtn;
         public Button closeDescBtn;
         public Button getReward;
-        public Text freeCount;
-        public Text freeTime;
+        public UnityEngine.UI.Text freeCount;
+        public UnityEngine.UI.Text freeTime;
 
         MainPanel mainPanel;
         public RectTransform rewardImg;

@@ -1,0 +1,7 @@
+/*
+ * Names of the events sent through GameController.EventDispatcher.
+ */
+public static class GameEvent
+{
+    public const string event_updatecoin = "event_updatecoin";
+}
