@@ -373,6 +373,7 @@ public class GamePanel : BasePanel {
 
     public void AddNPC(Transform carTrans,CarItem carItem)
     {
+        tips.Add(carTrans, Instantiate(arrorPrefab, multipleNameRoot).GetComponent<RectTransform>());
     }
 
     public void SyncPos(RectTransform Tip, GameObject target)//将跟随ui和模型进行位置同步

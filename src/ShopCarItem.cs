@@ -100,7 +100,7 @@ public class ShopCarItem : MonoBehaviour
                 bool buysucc = SlotPanel.Instance.CreateCarItemByID(carLevel);
                 if (buysucc)
                 {
-                    GameData.Instance.coinNum += coinPriceCost;
+                    GameData.Instance.coinNum -= coinPriceCost;
                     TipManager.ins.ShowText("购买成功");
                     int buyCount = PlayerPrefs.GetInt("CarBuyCount" + carLevel, 0);
                     buyCount++;

@@ -1,0 +1,30 @@
+// Stand-in for Unity's Canvas and CanvasGroup: value holders ([SerializeField] fields, so Instantiate copies them).
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    public class Canvas : Behaviour
+    {
+        [SerializeField] RenderMode m_RenderMode;
+        [SerializeField] Camera m_Camera;
+        [SerializeField] int m_SortingOrder;
+
+        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
+        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
+        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
+        public float scaleFactor => 1f;
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        [SerializeField] float m_Alpha = 1f;
+        [SerializeField] bool m_BlocksRaycasts = true;
+        [SerializeField] bool m_Interactable = true;
+        [SerializeField] bool m_IgnoreParentGroups;
+
+        public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
+        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public bool ignoreParentGroups { get => m_IgnoreParentGroups; set => m_IgnoreParentGroups = value; }
+    }
+}
