@@ -43,7 +43,7 @@ public static class Program
             }
             catch (Exception e)
             {
-                Console.WriteLine("error: " + e.Message);
+                Console.WriteLine("error: " + e.Message + (Environment.GetEnvironmentVariable("PLAYER_TRACE") != null ? "\n" + e : ""));
             }
         }
         Engine.Quit();
@@ -113,10 +113,18 @@ public static class Program
             Transform t = root.transform;
             for (int i = 1; i < names.Length && t != null; i++)
             {
+                // "Name[k]" is the k-th child of that name (from 0), for lists of equal items.
+                string name = names[i];
+                int k = -1, seen = 0, open = name.LastIndexOf('[');
+                if (open > 0 && name.EndsWith("]"))
+                {
+                    k = int.Parse(name.Substring(open + 1, name.Length - open - 2));
+                    name = name.Substring(0, open);
+                }
                 Transform next = null;
                 foreach (Transform child in t)
                 {
-                    if (child.name == names[i] && (next == null || child.gameObject.activeSelf))
+                    if (child.name == name && (k < 0 ? next == null || child.gameObject.activeSelf : seen++ == k))
                     {
                         next = child;
                     }

@@ -27,11 +27,24 @@ public static class Scene
         GameObject canvas = Create("Canvas");
 
         GameController gc = scripts.GetComponent<GameController>();
-        gc.mapCreater = world.GetComponentInChildren<MapCreater>(true);
-        gc.guidePanel = canvas.GetComponentInChildren<GuidePanel>(true);
-        gc.guidePanelB = canvas.GetComponentInChildren<GuidePanelB>(true);
-        gc.qianDaoPanel = canvas.GetComponentInChildren<MrQianDao>(true).qiandaoPanel;
-        scripts.GetComponent<ColorHelper>().m_camera = Find(world, "Main Camera").GetComponent<Camera>();
+        gc.mapCreater = Get<MapCreater>(world, "Map");
+        gc.guidePanel = Get<GuidePanel>(canvas, "GuidePanel");
+        gc.guidePanelB = Get<GuidePanelB>(canvas, "GuidePanelB");
+        gc.qianDaoPanel = Get<Transform>(canvas, "QianDao/Panel");
+        gc.firstStart = Get<FirstStart>(canvas, "FirstStart");
+        gc.previewCam = Get<PreviewCam>(world, "PreviewCam");
+        SlotManager slots = scripts.GetComponent<SlotManager>();
+        slots.pickItem = Get<ItemUI>(canvas, "PickItem");
+        slots.canvaRecttrans = canvas.GetComponent<RectTransform>();
+        slots.UICamera = Get<Camera>(world, "UICamera");
+        scripts.GetComponent<ColorHelper>().m_camera = Get<Camera>(world, "GameCamera/Main Camera");
+        GuidePanel guide = gc.guidePanel;
+        guide.guideTriggers = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            guide.guideTriggers[i] = world.transform.Find("GuideTriggers/" + (i + 1)).gameObject;
+            guide.guideTriggers[i].GetComponent<GuideTrigger>().guidePanel = guide;
+        }
 
         scripts.SetActive(true);
         world.SetActive(true);
@@ -45,15 +58,8 @@ public static class Scene
         return go;
     }
 
-    static GameObject Find(GameObject root, string name)
+    static T Get<T>(GameObject root, string path) where T : Component
     {
-        foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
-        {
-            if (t.name == name)
-            {
-                return t.gameObject;
-            }
-        }
-        return null;
+        return root.transform.Find(path).GetComponent<T>();
     }
 }

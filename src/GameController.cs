@@ -129,6 +129,11 @@ public class GameController : MonoBehaviour
         {
             qianDaoPanel = MrAdManager.Instance.qiandaoScript.qiandaoPanel;
         }
+        GameObject canvas = GameObject.Find("Canvas");
+        if (firstStart == null && canvas != null)
+        {
+            firstStart = FindInChildren<FirstStart>(canvas.transform);
+        }
         int maxCar = GameData.Instance.maxCarLevel;
         int carId = Mathf.Clamp(PlayerPrefs.GetInt(CurrentCarKey, maxCar), 1, maxCar);
         currentCarItem = SlotManager.Instance.GetCarItemById(carId);

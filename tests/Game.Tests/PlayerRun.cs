@@ -1,0 +1,105 @@
+/*
+ * Runs the Player as a player would: a fresh process with its own save folder, commands on
+ * standard input, and what it printed and saved to read back.
+ */
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+public class PlayerRun
+{
+    public readonly string Data;
+    public string Output { get; private set; } = "";
+
+    public PlayerRun()
+    {
+        Data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Data);
+    }
+
+    /// <summary>A run whose first start is already behind it: terms accepted, garage tutorial done.</summary>
+    public static PlayerRun Veteran(Dictionary<string, object> prefs = null)
+    {
+        PlayerRun run = new PlayerRun();
+        Dictionary<string, object> all = new Dictionary<string, object> { { "FirstStart", 1 }, { "IsGuide", 1 } };
+        if (prefs != null)
+        {
+            foreach (KeyValuePair<string, object> pair in prefs) all[pair.Key] = pair.Value;
+        }
+        run.SetPrefs(all);
+        return run;
+    }
+
+    /// <summary>Runs the Player on these command lines (quit is added) and keeps what it printed.</summary>
+    public string Play(params string[] commands)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+            WorkingDirectory = AppContext.BaseDirectory
+        };
+        info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+        info.ArgumentList.Add("--data");
+        info.ArgumentList.Add(Data);
+        using (Process p = Process.Start(info))
+        {
+            System.Threading.Tasks.Task<string> err = p.StandardError.ReadToEndAsync();
+            System.Threading.Tasks.Task<string> outp = p.StandardOutput.ReadToEndAsync();
+            foreach (string c in commands) p.StandardInput.WriteLine(c);
+            p.StandardInput.WriteLine("quit");
+            p.StandardInput.Close();
+            if (!p.WaitForExit(120000))
+            {
+                p.Kill(true);
+                throw new TimeoutException("the Player did not stop");
+            }
+            Output = outp.Result + err.Result;
+        }
+        return Output;
+    }
+
+    /// <summary>The output after the last line that echoes this command.</summary>
+    public string After(string command)
+    {
+        int i = Output.LastIndexOf("> " + command, StringComparison.Ordinal);
+        return i < 0 ? "" : Output.Substring(i);
+    }
+
+    /// <summary>The saved PlayerPrefs.</summary>
+    public JObject Prefs
+    {
+        get
+        {
+            string file = Directory.GetFiles(Data, "*.json").FirstOrDefault();
+            return file == null ? new JObject() : JObject.Parse(File.ReadAllText(file));
+        }
+    }
+
+    public string Pref(string key)
+    {
+        JToken t = Prefs[key];
+        return t == null ? null : t.ToString();
+    }
+
+    public double Number(string key)
+    {
+        return double.Parse(Pref(key), System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>Writes saved values before a start, as an earlier session would have left them.</summary>
+    public void SetPrefs(Dictionary<string, object> values)
+    {
+        JObject prefs = Prefs;
+        foreach (KeyValuePair<string, object> pair in values) prefs[pair.Key] = JToken.FromObject(pair.Value);
+        string file = Directory.GetFiles(Data, "*.json").FirstOrDefault() ?? Path.Combine(Data, PrefsFileName);
+        File.WriteAllText(file, prefs.ToString());
+    }
+
+    public static string PrefsFileName = "playerprefs.json";
+}
