@@ -141,7 +141,8 @@ public static class Program
 
     static void Look(Transform t, int depth)
     {
-        if (!t.gameObject.activeSelf)
+        CanvasGroup group = t.GetComponent<CanvasGroup>();
+        if (!t.gameObject.activeSelf || (group != null && group.alpha <= 0f))
         {
             return;
         }

@@ -1,0 +1,161 @@
+/*
+ * Racing modes (jobs 29-37): normal levels, steering, crash and fail paths, trial car, versus,
+ * challenge mode and its tickets. A level is not steered to the end here: without steering the car
+ * leaves the road, so the tests assert what the crash gives.
+ */
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+public class RaceTests
+{
+    const string Main = "Canvas/Panel/MainPanel(Clone)";
+    const string Start = "tap " + Main + "/Bottom/StartBtn";
+
+    static string Today => DateTime.Now.Year + "," + DateTime.Now.Month + "," + DateTime.Now.Day;
+
+    static PlayerRun AtLevel(int level, Dictionary<string, object> more = null)
+    {
+        Dictionary<string, object> prefs = new Dictionary<string, object> { { "GameData.currentLevelID", level } };
+        if (more != null)
+        {
+            foreach (KeyValuePair<string, object> pair in more) prefs[pair.Key] = pair.Value;
+        }
+        return PlayerRun.Veteran(prefs);
+    }
+
+    [Fact] // job 29
+    public void StartButtonBuildsTheLevelAndCountsDown()
+    {
+        PlayerRun run = AtLevel(3);
+        run.Play(Start, "look");
+        Assert.Contains("tj.GSA.ExApi.LevelStart {\"id\":\"level3\"", run.Output);
+        Assert.Contains("\"id\":\"game_start\"", run.Output);
+        Assert.Contains("GamePanel(Clone)", run.After("look"));
+        Assert.Contains("Timer  \"3\"", run.After("look"));
+    }
+
+    [Fact] // job 30
+    public void HoldingSteersTheCarElsewhereThanLettingGo()
+    {
+        PlayerRun free = AtLevel(2);
+        free.Play(Start, "wait 40", "look");
+        PlayerRun held = AtLevel(2);
+        held.Play(Start, "wait 3", "hold", "wait 40", "look");
+        Assert.Contains("失败，死亡", free.Output);
+        string freeProgress = Progress(free.After("look"));
+        string heldProgress = Progress(held.After("look"));
+        Assert.NotEqual(freeProgress, heldProgress);
+    }
+
+    static string Progress(string look)
+    {
+        int i = look.IndexOf("Progress", StringComparison.Ordinal);
+        int t = look.IndexOf("Txt  \"", i, StringComparison.Ordinal);
+        return look.Substring(t, look.IndexOf('\n', t) - t);
+    }
+
+    [Fact] // job 31: this build's package is "Normal", so a crash offers no continue and ends the race
+    public void CrashOnNormalPackageGoesStraightToTheFailResult()
+    {
+        PlayerRun run = AtLevel(6);
+        run.Play(Start, "wait 40", "look");
+        string look = run.After("look");
+        Assert.DoesNotContain("ContinueBtn", look);
+        Assert.Contains("ResultPanel(Clone)", look);
+        Assert.Contains("Fail", look);
+        Assert.Contains("LevelFail {\"id\":\"level6\"", run.Output);
+        Assert.Equal(6, run.Number("GameData.currentLevelID"));
+    }
+
+    [Fact] // job 32
+    public void HomeAfterAFailReturnsToTheGarage()
+    {
+        PlayerRun run = AtLevel(3);
+        run.Play(Start, "wait 40", "tap Canvas/Panel/ResultPanel(Clone)/Panel/MainBtn", "wait 1", "look");
+        string look = run.After("look");
+        Assert.DoesNotContain("ResultPanel(Clone)", look);
+        Assert.Contains("StartBtn  [button]", look);
+        Assert.Equal(1, run.Number("FailCount"));
+    }
+
+    [Theory] // job 33: after two fails a stronger car is offered for 5 diamonds
+    [InlineData(7, 2, true)]
+    [InlineData(4, 4, false)]
+    public void TrialCarOfferedAfterTwoFails(int diamonds, int left, bool trying)
+    {
+        PlayerRun run = AtLevel(3, new Dictionary<string, object> { { "GameData.diamondsNum", diamonds.ToString() } });
+        run.Play(Start, "wait 40", "tap Canvas/Panel/ResultPanel(Clone)/Panel/MainBtn", "wait 1",
+            Start, "wait 40", "look",
+            "tap Canvas/Panel/TryCarPanel(Clone)/Bg/Panel/BuyBtn");
+        Assert.Contains("\"id\":\"trigger_try\"", run.Output);
+        Assert.Contains("Tip  \"操控+", run.After("look"));
+        Assert.Equal(left, run.Number("GameData.diamondsNum"));
+        Assert.Equal(trying, run.Output.Contains("\"id\":\"dio_try\""));
+    }
+
+    [Fact] // job 34
+    public void VersusCrashShowsTheVersusFailResult()
+    {
+        PlayerRun run = AtLevel(8);
+        run.Play("tap " + Main + "/Bottom/MultiBtn", "wait 40", "look");
+        Assert.Contains("\"id\":\"multi_play\"", run.Output);
+        Assert.Contains("\"id\":\"multi_end\"", run.Output);
+        string look = run.After("look");
+        Assert.Contains("MultiResultPanel(Clone)", look);
+        Assert.Contains("Txt  \"x0\"", look);
+        Assert.Equal(1, run.Number("FailCount"));
+        Assert.Equal(8, run.Number("GameData.currentLevelID"));
+    }
+
+    [Fact] // job 35
+    public void LeavingAVersusRaceCountsAsALoss()
+    {
+        PlayerRun run = AtLevel(8, new Dictionary<string, object> { { "SuccessCount", 1 } });
+        run.Play("tap " + Main + "/Bottom/MultiBtn", "wait 5", "tap Canvas/Panel/GamePanel(Clone)/MultiCloseBtn",
+            "tap Canvas/Panel/GamePanel(Clone)/MultiPanel/Panel/OkBtn", "wait 1", "look");
+        Assert.Equal(1, run.Number("FailCount"));
+        Assert.Equal(0, run.Number("SuccessCount"));
+        Assert.Contains("LevelFail {\"id\":\"level8\"", run.Output);
+        Assert.DoesNotContain("MultiCloseBtn", run.After("look"));
+    }
+
+    [Fact] // job 36
+    public void ChallengeUsesATicketAndRecordsTheDistance()
+    {
+        PlayerRun run = AtLevel(30);
+        run.Play("tap " + Main + "/Bottom/ChallengeBtn", "wait 40", "look");
+        Assert.Contains("\"id\":\"cha_start\"", run.Output);
+        Assert.Contains("\"id\":\"cha_end\"", run.Output);
+        Assert.Contains("ClgResultPanel(Clone)", run.After("look"));
+        Assert.Equal(2, run.Number("GameData.challengTimes"));
+        Assert.True(run.Number("ChallengDistance") > 0);
+    }
+
+    [Theory] // job 36's guards: locked below level 30; no tickets opens the ticket shop
+    [InlineData(29, 3, "暂未解锁")]
+    [InlineData(30, 0, "BuyClgTimesPanel(Clone)")]
+    public void ChallengeRefusedWhenLockedOrOutOfTickets(int level, int tickets, string shown)
+    {
+        PlayerRun run = AtLevel(level, new Dictionary<string, object> { { "GameData.challengTimes", tickets }, { "ChallengDayTime", Today } });
+        run.Play("tap " + Main + "/Bottom/ChallengeBtn", "wait 1", "look");
+        Assert.Contains(shown, run.After("look"));
+        Assert.DoesNotContain("cha_start", run.Output);
+        Assert.Equal(tickets, run.Number("GameData.challengTimes"));
+    }
+
+    [Theory] // job 37
+    [InlineData(12, 2, 1, "购买成功")]
+    [InlineData(9, 9, 0, "钻石不足")]
+    public void BuyAChallengeTicketForTenDiamonds(int diamonds, int left, int tickets, string tip)
+    {
+        PlayerRun run = AtLevel(30, new Dictionary<string, object>
+        {
+            { "GameData.challengTimes", 0 }, { "ChallengDayTime", Today }, { "GameData.diamondsNum", diamonds.ToString() }
+        });
+        run.Play("tap " + Main + "/Bottom/ChallengeBtn", "tap Canvas/Panel/BuyClgTimesPanel(Clone)/Panel/BuyBtn", "look");
+        Assert.Contains("\"" + tip + "\"", run.After("look"));
+        Assert.Equal(left, run.Number("GameData.diamondsNum"));
+        Assert.Equal(tickets, run.Number("GameData.challengTimes"));
+    }
+}
