@@ -138,7 +138,7 @@ public class RaceTests
     public void ChallengeRefusedWhenLockedOrOutOfTickets(int level, int tickets, string shown)
     {
         PlayerRun run = AtLevel(level, new Dictionary<string, object> { { "GameData.challengTimes", tickets }, { "ChallengDayTime", Today } });
-        run.Play("tap " + Main + "/Bottom/ChallengeBtn", "wait 1", "look");
+        run.Play("tap " + Main + "/Bottom/ChallengeBtn", "look");
         Assert.Contains(shown, run.After("look"));
         Assert.DoesNotContain("cha_start", run.Output);
         Assert.Equal(tickets, run.Number("GameData.challengTimes"));

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics (Collider, BoxCollider, MeshCollider, Rigidbody, Collision,
 // ContactPoint, RaycastHit, LayerMask, Physics): every collider is a box, rays hit boxes, and each
 // fixed step overlapping pairs with a Rigidbody get OnCollisionEnter/Exit or OnTriggerEnter. No solver.
+// A pair ends without OnCollisionExit when one side is destroyed, deactivated or disabled.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -290,14 +291,18 @@ namespace UnityEngine
                 touching.Remove(key);
                 if (trigger) continue; // OnTriggerExit is not used by the game
                 Collider a = key.Item1, b = key.Item2;
-                if (a != null && b != null)
+                // A pair that ends because one side was destroyed, deactivated or disabled ends silently.
+                if (Live(a) && Live(b))
                 {
                     Send(a, "OnCollisionExit", MakeCollision(a, b, Vector3.zero));
                     Send(b, "OnCollisionExit", MakeCollision(b, a, Vector3.zero));
                 }
-                else if (a != null) Send(a, "OnCollisionExit", MakeCollision(a, null, Vector3.zero));
-                else if (b != null) Send(b, "OnCollisionExit", MakeCollision(b, null, Vector3.zero));
             }
+        }
+
+        static bool Live(Collider c)
+        {
+            return c != null && c.enabled && c.gameObject.activeInHierarchy;
         }
 
         static Collision MakeCollision(Collider self, Collider other, Vector3 point)

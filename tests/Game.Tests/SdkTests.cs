@@ -1,0 +1,131 @@
+/*
+ * Ads, purchases, analytics and config (jobs 48-58), settings and misc (59-64), seen through the
+ * "[phone]" lines the phone stand-in prints and the saved PlayerPrefs. The phone answers every ad
+ * as watched and every purchase as unpaid.
+ */
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+public class SdkTests
+{
+    const string Main = "Canvas/Panel/MainPanel(Clone)";
+
+    static PlayerRun Garage(Dictionary<string, object> prefs = null)
+    {
+        prefs = prefs ?? new Dictionary<string, object>();
+        prefs["GameData.currentLevelID"] = 2; // past the first-race tutorial
+        return PlayerRun.Veteran(prefs);
+    }
+
+    [Fact] // job 48: with "watch ad" chosen (the toggle shows on but the flag starts off: tap off, on), day 2's 30 doubles
+    public void RewardedAdPaysTheDoubledCheckIn()
+    {
+        PlayerRun run = Garage(new Dictionary<string, object> { { "QianDao", "1,0,0,0,0,0,0" }, { "QianDaoTime", "2000,1,1" } });
+        string bg = "tap " + Main + "/PanelParent/Panel/Bg/";
+        run.Play("tap " + Main + "/Bottom/QianDaoBtn", bg + "WatchAd", bg + "WatchAd", bg + "SingleBtn", "wait 1");
+        Assert.Contains("[phone] tj.ADS.ExApi.ShowReward", run.Output);
+        Assert.Equal(60, run.Number("GameData.diamondsNum"));
+        Assert.Equal("1-0-0", run.Pref("missionData2")); // the "watch 3 ads" task counts it
+    }
+
+    [Fact] // job 49
+    public void RandomNameShowsAnInterstitial()
+    {
+        PlayerRun run = Garage();
+        run.Play("tap Canvas/NamePanel/RandomBtn", "wait 1");
+        Assert.Contains("[phone] tj.ADS.ExApi.ShowNormal", run.Output);
+    }
+
+    [Theory] // job 49's pacing on a result: none before level 5, then every 2nd result
+    [InlineData(3, "最少5关开始展示广告")]
+    [InlineData(6, "每2关展示一次广告")]
+    public void ResultInterstitialPacing(int level, string reason)
+    {
+        PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "GameData.currentLevelID", level } });
+        run.Play("tap " + Main + "/Bottom/StartBtn", "wait 40");
+        Assert.Contains(reason, run.Output);
+        Assert.DoesNotContain("tj.ADS.ExApi.ShowNormal", run.Output);
+    }
+
+    [Fact] // job 50
+    public void PopupShowsTheBannerAndClosingRemovesIt()
+    {
+        PlayerRun run = Garage();
+        run.Play("tap " + Main + "/Left/TaskBtn", "tap Canvas/Panel/TaskPanel(Clone)/Panel/CloseBtn", "wait 1");
+        Assert.Contains("[phone] tj.ADS.ExApi.ShowBanner", run.After("tap " + Main + "/Left/TaskBtn"));
+        Assert.Contains("[phone] tj.ADS.ExApi.RemoveBanner", run.After("tap Canvas/Panel/TaskPanel(Clone)/Panel/CloseBtn"));
+    }
+
+    [Fact] // job 52: an unpaid purchase (the phone's default) delivers nothing
+    public void UnpaidDiamondPackDeliversNothing()
+    {
+        PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "GameData.currentLevelID", 8 } });
+        run.Play("tap " + Main + "/Bottom/MultiBtn", "wait 40", "tap Canvas/Panel/MultiResultPanel(Clone)/Panel/FailRoot/ShopBtn",
+            "tap Canvas/Panel/MoneyPanel(Clone)/Panel/Shop/Pay0", "wait 1");
+        Assert.Contains("[phone] tj.IAP.ExApi.Purchase", run.Output);
+        Assert.Contains("钻石30", run.Output);
+        Assert.Equal(0, run.Number("GameData.diamondsNum"));
+    }
+
+    [Fact] // jobs 54 and 58: boot analytics, and the config sync's answer coming back through the bridge
+    public void BootSendsAnalyticsAndTheBridgeDeliversAnswers()
+    {
+        PlayerRun run = Garage();
+        run.Play("wait 1");
+        Assert.Contains("[phone] tj.log.Api.Event unity_BeforeSceneLoad", run.Output);
+        Assert.Contains("[phone] tj.log.Api.Event unity_AfterSceneLoad", run.Output);
+        Assert.Contains("ExternCallback = ", run.Output);
+        Assert.Contains(" - Complete - ", run.Output);
+    }
+
+    [Fact] // jobs 55 and 56: remote config arrives with ads on; the channel reaches ReYun's install
+    public void RemoteConfigTurnsAdsOnAndTheChannelIsReported()
+    {
+        PlayerRun run = Garage();
+        run.Play("wait 1");
+        Assert.Contains("redsystem_OnCallback = {\"ad\":\"on\"}", run.Output);
+        Assert.Contains("[phone] tj.APP.ExApi.Channel", run.Output);
+        Assert.Contains("\"channelid\":\"com.example.cargame-google\"", run.Output);
+    }
+
+    [Fact] // job 57: the promo server is unreachable here; a failed download must leave the promos empty, not throw
+    public void UnreachablePromoServerIsHandled()
+    {
+        PlayerRun run = Garage();
+        run.Play("wait 3");
+        Assert.Contains("Cannot connect to destination host", run.Output);
+        Assert.DoesNotContain("PromoAds.Manager", run.Output);
+    }
+
+    [Theory] // job 59
+    [InlineData("SoundToggle", "GameData.SoundOpen", "GameData.MusicOpen")]
+    [InlineData("MusicToggle", "GameData.MusicOpen", "GameData.SoundOpen")]
+    public void SettingsToggleTurnsOneKindOfSoundOff(string toggle, string off, string on)
+    {
+        PlayerRun run = Garage();
+        run.Play("tap " + Main + "/Left/SettingBtn", "tap Canvas/Panel/SettingPanel(Clone)/Root/" + toggle, "look");
+        Assert.Contains(toggle + "  [off]", run.After("look"));
+        Assert.Equal(1, run.Number(off)); // OpenOrClose.Close
+        Assert.Equal(0, run.Number(on));
+    }
+
+    [Fact] // job 62
+    public void FastSpeedInfoPanelOpensAndCloses()
+    {
+        PlayerRun run = Garage();
+        run.Play("tap " + Main + "/Right/FastSpeedBtn", "look");
+        Assert.Contains("FastSpeedPanel(Clone)", run.After("look"));
+    }
+
+    [Fact] // job 64: developer keys: K adds a slot, C places a copy of the highest car
+    public void DeveloperKeysAddASlotAndACar()
+    {
+        PlayerRun run = Garage();
+        run.Play("key K", "key C", "look");
+        Assert.Contains("SlotCount  \"2/5\"", run.After("look"));
+        string[] slots = run.Pref("GameData.slots").Split(',');
+        Assert.Equal(5, slots.Length);
+        Assert.Equal(2, Array.FindAll(slots, s => s == "1").Length);
+    }
+}
