@@ -148,7 +148,7 @@ public static class Program
         }
         string line = new string(' ', depth * 2) + t.name;
         Text text = t.GetComponent<Text>();
-        if (text != null && !string.IsNullOrEmpty(text.text))
+        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
         {
             line += "  \"" + text.text.Replace("\n", " ") + "\"";
         }

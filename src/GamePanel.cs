@@ -270,11 +270,17 @@ public class GamePanel : BasePanel {
         {
             videoIcon.SetActive(false);
             PlayerPrefs.SetInt("FuHuoPackage", PlayerPrefs.GetInt("FuHuoPackage") - 1);
-            GameController.Instance.mapCreater.MultiContinueGame();
             TipManager.ins.ShowText("免费复活成功!");
             StopCoroutine(ContinueTimer());
             isContinue = true;
-            GameContrl.mapCreater.MultiContinueGame();
+            if (GameContrl.gameModel == GameModel.normal)
+            {
+                GameContrl.mapCreater.ContinueGame();
+            }
+            else
+            {
+                GameContrl.mapCreater.MultiContinueGame();
+            }
             continuePanel.gameObject.SetActive(false);
             multiCloseBtn.gameObject.SetActive(true);
             Time.timeScale = 1;

@@ -331,6 +331,7 @@ public class MapCreater : MonoBehaviour {
             
             for (int i = 0; i < multiCars.Count; i++) {
                 multiCars[i].transform.position = newCarPos[i];
+                if (i < aiCarList.Count) aiCarList[i].originPos = newCarPos[i];
             }
         }
         Physics.IgnoreLayerCollision(13,13, true);

@@ -131,7 +131,7 @@ public class ShopCarItem : MonoBehaviour
                 {
                     if (SlotPanel.Instance.CreateCarItemByID(carLevel))
                     {
-
+                        GameData.Instance.diamondsNum -= (decimal)diamondPriceCost;
                         SyncItemState();
                         SoundControl.Instance.PlaySoundUI("BuyCar");
                         TipManager.ins.ShowText("购买成功");

@@ -1,5 +1,5 @@
 // Stand-in for the phone's Java SDK: the Java classes behind AndroidJavaClass, as small C# classes.
-// Ads are always ready; a rewarded ad answers Reward then Close, an interstitial Close. Every purchase
+// Ads are always ready; a rewarded ad answers Reward then Close, an interstitial Expose then Close. Every purchase
 // answers not paid. Config is synced with ads on. Everything else is only recorded (Phone.Log).
 using System;
 using UnityEngine;
@@ -32,7 +32,14 @@ namespace PhoneSdk
                         Phone.Answer(cbi, "Close");
                         return null;
                     }
-                case "ShowNormal": Phone.Answer(Phone.CallbackId(args), "Close"); return null;
+                case "ShowNormal":
+                    {
+                        // An interstitial that shows is exposed (the game pays and paces on Expose), then closes.
+                        string cbi = Phone.CallbackId(args);
+                        Phone.Answer(cbi, "Expose");
+                        Phone.Answer(cbi, "Close");
+                        return null;
+                    }
                 default: return null; // ShowBanner, RemoveBanner: recorded only
             }
         }

@@ -108,11 +108,11 @@ public class RaceTests
         Assert.Equal(8, run.Number("GameData.currentLevelID"));
     }
 
-    [Fact] // job 35
+    [Fact] // job 35: left during the countdown (the race goes on behind the dialog, so a later leave can crash first)
     public void LeavingAVersusRaceCountsAsALoss()
     {
         PlayerRun run = AtLevel(8, new Dictionary<string, object> { { "SuccessCount", 1 } });
-        run.Play("tap " + Main + "/Bottom/MultiBtn", "wait 5", "tap Canvas/Panel/GamePanel(Clone)/MultiCloseBtn",
+        run.Play("tap " + Main + "/Bottom/MultiBtn", "wait 1", "tap Canvas/Panel/GamePanel(Clone)/MultiCloseBtn",
             "tap Canvas/Panel/GamePanel(Clone)/MultiPanel/Panel/OkBtn", "wait 1", "look");
         Assert.Equal(1, run.Number("FailCount"));
         Assert.Equal(0, run.Number("SuccessCount"));

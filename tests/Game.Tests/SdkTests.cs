@@ -111,7 +111,7 @@ public class SdkTests
     }
 
     [Fact] // job 62
-    public void FastSpeedInfoPanelOpensAndCloses()
+    public void FastSpeedInfoPanelOpens()
     {
         PlayerRun run = Garage();
         run.Play("tap " + Main + "/Right/FastSpeedBtn", "look");

@@ -121,8 +121,8 @@ public class ShopTests
     public void ADiscountCardLowersTheCarPrices()
     {
         PlayerRun run = Garage("GameData.coinNum", "100000", "GameData.slots", "0,0,0,0");
-        run.Play("tap " + M + "/Bottom/ShopBtn", "tap " + ShopList + "Items/Item6/UnlockBtn", "tap " + M + "/Bottom/BuyCarBtn");
-        Assert.Equal(100000 - 20000 - 95, run.Number("GameData.coinNum"));
+        run.Play("tap " + M + "/Bottom/ShopBtn", "tap " + ShopList + "Items/Item6/UnlockBtn", "tap " + ShopList + "Cars/Car1/BuyBtn");
+        Assert.Equal(100000 - 20000 - 95, run.Number("GameData.coinNum"), 2);
     }
 
     [Fact]

@@ -62,11 +62,10 @@ public class StartTests
         // Level table: 4 slots at level 1; car table: the level-1 car costs 100; shop list from the car table.
         PlayerRun run = Garage();
         run.Play("look", "tap " + M + "/Bottom/ShopBtn", "look");
-        string garage = run.After("look");
         Assert.DoesNotContain("error:", run.Output);
         Assert.Contains("SlotCount  \"1/4\"", run.Output);
         Assert.Contains("Price  \"100\"", run.Output);
-        Assert.Contains("CarName  \"小白\"", garage);
+        Assert.Contains("CarName  \"小白\"", run.After("look"));
     }
 
     [Fact]
