@@ -1,7 +1,8 @@
 /*
  * The start: does Unity's part. It builds the scene (Scene.cs), runs the frame loop and reads
  * commands on standard input, one a line ('#' starts a comment): look, tap, hold, release, key,
- * drag, type, wait, prefs, quit. --data DIR sets the save folder (default ./save).
+ * drag, type, wait, prefs, quit. --data DIR sets the save folder (default ./save); --seed N
+ * makes the game's random draws repeat from one run to the next.
  */
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,10 @@ public static class Program
             if (args[i] == "--data")
             {
                 data = args[i + 1];
+            }
+            if (args[i] == "--seed")
+            {
+                UnityEngine.Random.InitState(int.Parse(args[i + 1]));
             }
         }
         Scene.Start(data);

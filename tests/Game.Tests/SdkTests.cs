@@ -57,17 +57,6 @@ public class SdkTests
         Assert.Contains("[phone] tj.ADS.ExApi.RemoveBanner", run.After("tap Canvas/Panel/TaskPanel(Clone)/Panel/CloseBtn"));
     }
 
-    [Fact] // job 52: an unpaid purchase (the phone's default) delivers nothing
-    public void UnpaidDiamondPackDeliversNothing()
-    {
-        PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "GameData.currentLevelID", 8 } });
-        run.Play("tap " + Main + "/Bottom/MultiBtn", "wait 40", "tap Canvas/Panel/MultiResultPanel(Clone)/Panel/FailRoot/ShopBtn",
-            "tap Canvas/Panel/MoneyPanel(Clone)/Panel/Shop/Pay0", "wait 1");
-        Assert.Contains("[phone] tj.IAP.ExApi.Purchase", run.Output);
-        Assert.Contains("钻石30", run.Output);
-        Assert.Equal(0, run.Number("GameData.diamondsNum"));
-    }
-
     [Fact] // jobs 54 and 58: boot analytics, and the config sync's answer coming back through the bridge
     public void BootSendsAnalyticsAndTheBridgeDeliversAnswers()
     {
@@ -89,13 +78,15 @@ public class SdkTests
         Assert.Contains("\"channelid\":\"com.example.cargame-google\"", run.Output);
     }
 
-    [Fact] // job 57: the promo server is unreachable here; a failed download must leave the promos empty, not throw
-    public void UnreachablePromoServerIsHandled()
+    [Fact] // job 57: the promo server is unreachable here: no promo is shown or opened, and the game goes on
+    public void UnreachablePromoServerShowsNoPromo()
     {
         PlayerRun run = Garage();
-        run.Play("wait 3");
+        run.Play("wait 3", "tap " + Main + "/Bottom/ShopBtn", "look");
         Assert.Contains("Cannot connect to destination host", run.Output);
-        Assert.DoesNotContain("PromoAds.Manager", run.Output);
+        Assert.DoesNotContain("Promo", run.After("look"));
+        Assert.DoesNotContain("LoadUrl", run.Output);
+        Assert.Contains("ShopPanel(Clone)", run.After("look"));
     }
 
     [Theory] // job 59

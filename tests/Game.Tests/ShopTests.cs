@@ -1,7 +1,7 @@
 /*
  * Jobs 20-28 (shop and economy): the bottom tabs, shop cars and cards, the speed-up, the time
- * prop and the VIP daily diamonds, run through the Player. The real-money panels of jobs 25, 26
- * and 28 (MoneyPanel, the pack popups) open only from race results or VIP gift boxes.
+ * prop, the VIP daily diamonds, and the real-money shop (MoneyPanel) and pack popups, which a lost
+ * versus race opens. The phone answers every purchase unpaid: nothing may be delivered.
  */
 using System;
 using System.Collections.Generic;
@@ -183,21 +183,22 @@ public class ShopTests
         Assert.InRange(run.Number("GameData.coinNum"), 1000, 1010);
     }
 
-    [Theory]
-    [InlineData("BuyMonthCardTime", 40)]
-    [InlineData("BuyDayCardTime", 30)]
-    public void ACardHolderGetsTheDailyDiamondsOnLaunch(string key, int diamonds)
+    static string HourAgo => DateTime.Now.AddHours(-1).ToString("yyyy-MM-dd HH:mm:ss");
+
+    [Fact]
+    public void EntitlementHoldersGetTheirDailyDiamondsOnLaunch()
     {
-        PlayerRun run = Garage(key, DateTime.Now.AddHours(-1).ToString(), "GameData.diamondsNum", "0");
+        PlayerRun run = Garage("BuyMonthCardTime", HourAgo, "BuyNewPackageTime", HourAgo, "GameData.diamondsNum", "0");
         run.Play("look");
-        Assert.Equal(diamonds, run.Number("GameData.diamondsNum"));
-        Assert.Contains("今日会员奖励" + diamonds + "钻石已到账", run.After("look"));
+        Assert.Equal(40 + 30, run.Number("GameData.diamondsNum"));
+        Assert.Contains("今日会员奖励70钻石已到账", run.After("look"));
+        Assert.Equal(DateTime.Now.Date.ToString(), run.Pref("MonthCardUserGetDiamondsRewardTimes"));
     }
 
     [Fact]
     public void TheDailyDiamondsComeOnceADay()
     {
-        PlayerRun run = Garage("BuyMonthCardTime", DateTime.Now.AddHours(-1).ToString(),
+        PlayerRun run = Garage("BuyMonthCardTime", HourAgo,
             "MonthCardUserGetDiamondsRewardTimes", DateTime.Now.Date.ToString(), "GameData.diamondsNum", "0");
         run.Play("look");
         Assert.Equal(0, run.Number("GameData.diamondsNum"));
@@ -206,8 +207,56 @@ public class ShopTests
     [Fact]
     public void AnExpiredCardGivesNoDiamonds()
     {
-        PlayerRun run = Garage("BuyDayCardTime", DateTime.Now.AddDays(-2).ToString(), "GameData.diamondsNum", "0");
+        PlayerRun run = Garage("BuyDayCardTime", DateTime.Now.AddDays(-2).ToString("yyyy-MM-dd HH:mm:ss"), "GameData.diamondsNum", "0");
         run.Play("look");
         Assert.Equal(0, run.Number("GameData.diamondsNum"));
+    }
+
+    /// <summary>Loses a versus race (the car is not steered), then runs these commands on its result.</summary>
+    static PlayerRun AfterAVersusLoss(params string[] commands)
+    {
+        PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "GameData.currentLevelID", 8 } });
+        List<string> all = new List<string> { "tap " + M + "/Bottom/MultiBtn", "wait 40" };
+        all.AddRange(commands);
+        run.Play(all.ToArray());
+        return run;
+    }
+
+    const string Money = "Canvas/Panel/MoneyPanel(Clone)/Panel/";
+    const string PayShop = "tap Canvas/Panel/MultiResultPanel(Clone)/Panel/FailRoot/ShopBtn";
+
+    [Fact] // job 25
+    public void AnUnpaidDiamondPackDeliversNothing()
+    {
+        PlayerRun run = AfterAVersusLoss(PayShop, "tap " + Money + "Shop/Pay1", "wait 1");
+        Assert.Contains("[phone] tj.IAP.ExApi.Purchase", run.Output);
+        Assert.Contains("\"name\":\"钻石180\"", run.Output);
+        Assert.Contains("ShowToast 支付失败", run.Output);
+        Assert.Equal(0, run.Number("GameData.diamondsNum"));
+    }
+
+    [Fact] // job 26
+    public void AnUnpaidVipCardGivesNoCardAndNoDiamonds()
+    {
+        PlayerRun run = AfterAVersusLoss(PayShop, "tap " + Money + "Property/Vip2", "wait 1", "look");
+        Assert.Contains("\"name\":\"月卡\"", run.Output);
+        Assert.Null(run.Pref("BuyMonthCardTime"));
+        Assert.Equal(0, run.Number("GameData.diamondsNum"));
+        Assert.DoesNotContain("今日会员奖励", run.Output);
+        Assert.Contains("Vip2  [button]\n            UnGet", run.After("look"));
+    }
+
+    [Fact] // job 28: the versus result's revive-pack popup
+    public void AnUnpaidPackFromItsPopupGivesNothing()
+    {
+        PlayerRun run = AfterAVersusLoss("tap Canvas/Panel/MultiResultPanel(Clone)/Panel/FailRoot/FuHuoBtn",
+            "tap Canvas/Panel/FuHuoPanel(Clone)/Panel/BuyBtn", "wait 1", "look");
+        Assert.Contains("\"name\":\"复活大礼包\"", run.Output);
+        Assert.Contains("\"id\":\"pay_revive\"", run.Output);
+        Assert.Contains("购买失败", run.Output);
+        Assert.Null(run.Pref("FuHuoPackage"));
+        Assert.Null(run.Pref("FuHuoPackageBuyTime"));
+        Assert.Equal(0, run.Number("GameData.diamondsNum"));
+        Assert.Contains("FuHuoPanel(Clone)", run.After("look"));
     }
 }

@@ -132,16 +132,21 @@ public class StartTests
     }
 
     [Fact]
-    public void TheGarageTutorialQuickBuysASecondCar()
+    public void TheGarageTutorialQuickBuysThenMergesTheTwoCars()
     {
+        const string guideSlot = "Canvas/GuidePanelB/Slots/Slot(Clone)";
         PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "IsGuide", 0 }, { "GameData.currentLevelID", 2 } });
-        run.Play("look", "tap Canvas/GuidePanelB/Anim1/QuickBuyBtn", "look");
+        run.Play("look", "tap Canvas/GuidePanelB/Anim1/QuickBuyBtn", "look",
+            "drag " + guideSlot + "[1] " + guideSlot + "[0]", "wait 1", "look");
         Assert.Contains("GuidePanelB", run.Output.Substring(0, run.Output.IndexOf("> tap")));
-        string slots = run.After("look");
-        Assert.Equal(2, CountOf(slots.Substring(slots.IndexOf("GuidePanelB")), "Level  \"1\""));
-        Assert.Equal(900, run.Number("GameData.coinNum"));
+        string bought = run.Output.Substring(run.Output.IndexOf("> tap"));
+        bought = bought.Substring(bought.IndexOf("GuidePanelB"), bought.IndexOf("> drag") - bought.IndexOf("GuidePanelB"));
+        Assert.Equal(2, CountOf(bought, "Level  \"1\""));
+        Assert.InRange(run.Number("GameData.coinNum"), 900, 920); // 1000 less the 100-coin car, plus a second of income
         Assert.Equal("1", run.Pref("CarBuyCount1"));
-        Assert.Equal("0", run.Pref("IsGuide"));
+        Assert.Equal("1", run.Pref("IsGuide"));
+        Assert.Equal("2,0,0,0", run.Pref("GameData.slots"));
+        Assert.DoesNotContain("GuidePanelB", run.After("look"));
     }
 
     [Fact]
