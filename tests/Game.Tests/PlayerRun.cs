@@ -14,6 +14,9 @@ public class PlayerRun
     public readonly string Data;
     public string Output { get; private set; } = "";
 
+    /// <summary>When set, the game's random draws repeat from run to run (the Player's --seed).</summary>
+    public int? Seed;
+
     public PlayerRun()
     {
         Data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -47,6 +50,11 @@ public class PlayerRun
         info.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
         info.ArgumentList.Add("--data");
         info.ArgumentList.Add(Data);
+        if (Seed != null)
+        {
+            info.ArgumentList.Add("--seed");
+            info.ArgumentList.Add(Seed.Value.ToString());
+        }
         using (Process p = Process.Start(info))
         {
             System.Threading.Tasks.Task<string> err = p.StandardError.ReadToEndAsync();

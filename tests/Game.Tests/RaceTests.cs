@@ -1,7 +1,7 @@
 /*
  * Racing modes (jobs 29-37): normal levels, steering, crash and fail paths, trial car, versus,
- * challenge mode and its tickets. A level is not steered to the end here: without steering the car
- * leaves the road, so the tests assert what the crash gives.
+ * challenge mode and its tickets. Levels 3 to 6 are won by replaying the holds and releases a
+ * driver that read the car's position found; the other tests let the car leave the road.
  */
 using System;
 using System.Collections.Generic;
@@ -24,6 +24,43 @@ public class RaceTests
         return PlayerRun.Veteran(prefs);
     }
 
+    // Frames after the start tap at which to hold, release and hold again to win levels 3, 4, 5, 6.
+    static readonly int[][] Steering = { new[] { 288, 508, 728 }, new[] { 286, 544, 802 }, new[] { 285, 464, 759 }, new[] { 284, 500, 666 } };
+
+    static string Frames(int n) => "wait " + (n / 60f).ToString("0.#####", System.Globalization.CultureInfo.InvariantCulture);
+
+    /// <summary>Commands that win this many levels in a row from level 3, claiming each reward but the last.</summary>
+    public static List<string> WinFromLevel3(int count)
+    {
+        List<string> commands = new List<string>();
+        for (int i = 0; i < count; i++)
+        {
+            int[] f = Steering[i];
+            if (i > 0) commands.AddRange(new[] { "tap Canvas/Panel/ResultPanel(Clone)/Panel/RewardBtn", "wait 1" });
+            commands.AddRange(new[] { Start, Frames(f[0]), "hold", Frames(f[1] - f[0] - 1), "release",
+                Frames(f[2] - f[1] - 1), "hold", "wait 12", "release" });
+        }
+        return commands;
+    }
+
+    [Fact] // jobs 29 and 30: steered to the end, level 3 is won: its 5 diamonds, and level 4 is saved
+    public void SteeringToTheEndWinsTheLevel()
+    {
+        PlayerRun run = AtLevel(3);
+        run.Seed = 1;
+        List<string> commands = WinFromLevel3(1);
+        commands.AddRange(new[] { "look", "tap Canvas/Panel/ResultPanel(Clone)/Panel/RewardBtn", "wait 1", "look" });
+        run.Play(commands.ToArray());
+        Assert.Contains("LevelFinish {\"id\":\"level3\"", run.Output);
+        string result = run.Output.Substring(run.Output.IndexOf("> look"));
+        Assert.Contains("Victory", result.Substring(0, result.IndexOf("> tap")));
+        Assert.Contains("Txt  \"x5\"", result.Substring(0, result.IndexOf("> tap")));
+        Assert.DoesNotContain("ResultPanel(Clone)", run.After("look"));
+        Assert.Contains("StartBtn  [button]", run.After("look"));
+        Assert.Equal(4, run.Number("GameData.currentLevelID"));
+        Assert.Equal(5, run.Number("GameData.diamondsNum"));
+    }
+
     [Fact] // job 29
     public void StartButtonBuildsTheLevelAndCountsDown()
     {
@@ -33,26 +70,6 @@ public class RaceTests
         Assert.Contains("\"id\":\"game_start\"", run.Output);
         Assert.Contains("GamePanel(Clone)", run.After("look"));
         Assert.Contains("Timer  \"3\"", run.After("look"));
-    }
-
-    [Fact] // job 30
-    public void HoldingSteersTheCarElsewhereThanLettingGo()
-    {
-        PlayerRun free = AtLevel(2);
-        free.Play(Start, "wait 40", "look");
-        PlayerRun held = AtLevel(2);
-        held.Play(Start, "wait 3", "hold", "wait 40", "look");
-        Assert.Contains("失败，死亡", free.Output);
-        string freeProgress = Progress(free.After("look"));
-        string heldProgress = Progress(held.After("look"));
-        Assert.NotEqual(freeProgress, heldProgress);
-    }
-
-    static string Progress(string look)
-    {
-        int i = look.IndexOf("Progress", StringComparison.Ordinal);
-        int t = look.IndexOf("Txt  \"", i, StringComparison.Ordinal);
-        return look.Substring(t, look.IndexOf('\n', t) - t);
     }
 
     [Fact] // job 31: this build's package is "Normal", so a crash offers no continue and ends the race

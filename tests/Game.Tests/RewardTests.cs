@@ -153,6 +153,27 @@ public class RewardTests
         Assert.Equal("nyn", run.Pref("REDEEM"));
     }
 
+    [Fact] // job 46: on a day that allows it, the 4th won level brings the rating prompt; rating pays 5 diamonds
+    public void RatingPromptAfterTheFourthWin()
+    {
+        PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object>
+        {
+            { "GameData.currentLevelID", 3 }, { "TodayIsComment", 1 }, { "CommentTime", "2000,1,1" }
+        });
+        run.Seed = 1;
+        List<string> commands = RaceTests.WinFromLevel3(4);
+        commands.AddRange(new[] { "look", "prefs", "tap Canvas/AdManager/CommitPanel/Bg/CommitBtn", "look", "wait 1", "look" });
+        run.Play(commands.ToArray());
+        string prompt = run.Output.Substring(run.Output.IndexOf("> look"));
+        Assert.Contains("CommitPanel\n      Bg\n        CommitBtn", prompt.Substring(0, prompt.IndexOf("> prefs")));
+        Assert.Contains("market://details?id=", run.After("tap Canvas/AdManager"));
+        Assert.Contains("\"恭喜获得5钻石\"", run.After("tap Canvas/AdManager"));
+        Assert.DoesNotContain("CommitBtn", run.After("look"));
+        Assert.Equal(Today, run.Pref("CommentTime"));
+        string before = prompt.Substring(prompt.IndexOf("GameData.diamondsNum = ") + "GameData.diamondsNum = ".Length);
+        Assert.Equal(double.Parse(before.Substring(0, before.IndexOf('\n'))) + 5, run.Number("GameData.diamondsNum"));
+    }
+
     [Theory] // job 47: the lottery dot shows while free spins are left, or once the 8 h refill is due
     [InlineData(3, 2.0, true)]
     [InlineData(0, 2.0, false)]

@@ -140,7 +140,7 @@ public class StartTests
             "drag " + guideSlot + "[1] " + guideSlot + "[0]", "wait 1", "look");
         Assert.Contains("GuidePanelB", run.Output.Substring(0, run.Output.IndexOf("> tap")));
         string bought = run.Output.Substring(run.Output.IndexOf("> tap"));
-        bought = bought.Substring(bought.IndexOf("GuidePanelB"), bought.IndexOf("> drag") - bought.IndexOf("GuidePanelB"));
+        bought = bought.Substring(bought.IndexOf("\n  GuidePanelB"), bought.IndexOf("> drag") - bought.IndexOf("\n  GuidePanelB"));
         Assert.Equal(2, CountOf(bought, "Level  \"1\""));
         Assert.InRange(run.Number("GameData.coinNum"), 900, 920); // 1000 less the 100-coin car, plus a second of income
         Assert.Equal("1", run.Pref("CarBuyCount1"));
