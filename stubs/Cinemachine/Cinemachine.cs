@@ -28,7 +28,6 @@ namespace Cinemachine
 
     public class CinemachineBrain : MonoBehaviour
     {
-        public Camera OutputCamera => GetComponent<Camera>();
     }
 }
 

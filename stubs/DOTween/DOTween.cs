@@ -46,30 +46,11 @@ namespace DG.Tweening
             return n;
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in TweenManager.All)
-            {
-                if (!t.isActive || t.parent != null) continue;
-                t.DoKill(complete);
-                n++;
-            }
-            return n;
-        }
-
         /// <summary>Drops every tween without any callback (for a fresh start between runs).</summary>
         public static void Clear(bool destroy = false)
         {
             foreach (var t in TweenManager.All) { t.isActive = false; t.isPlaying = false; t.OnKilled(); }
             TweenManager.Clear();
-        }
-
-        public static int TotalPlayingTweens()
-        {
-            int n = 0;
-            foreach (var t in TweenManager.All) if (t.isActive && t.isPlaying) n++;
-            return n;
         }
     }
 
@@ -138,7 +119,6 @@ namespace DG.Tweening
         public static Sequence Join(this Sequence s, Tween t) { if (s != null) s.Add(s.LastStart, t); return s; }
         public static Sequence Insert(this Sequence s, float atPosition, Tween t) { if (s != null) s.Add(atPosition, t); return s; }
         public static Sequence AppendInterval(this Sequence s, float interval) { if (s != null) s.AddInterval(interval); return s; }
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) { if (s != null) s.AddCallback(s.Duration, callback); return s; }
         public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback) { if (s != null) s.AddCallback(atPosition, callback); return s; }
     }
 
@@ -153,8 +133,6 @@ namespace DG.Tweening
         public static bool IsPlaying(this Tween t) => t != null && t.isActive && t.isPlaying;
         public static bool IsComplete(this Tween t) => t != null && t.isActive && t.isCompleted;
         public static int CompletedLoops(this Tween t) => t == null ? 0 : t.completedLoops;
-        public static float Elapsed(this Tween t, bool includeLoops = true) => t == null ? 0f : includeLoops ? t.fullPos : t.loopPos;
         public static float Duration(this Tween t, bool includeLoops = true) => t == null ? 0f : includeLoops ? t.FullDuration : t.duration;
-        public static float Delay(this Tween t) => t == null ? 0f : t.delay;
     }
 }

@@ -12,21 +12,11 @@ namespace DG.Tweening
         // Transform position
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
             => Tweener.Make(target, () => target.position, v => target.position = v, endValue, duration, Tweener.LerpV3);
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-            => Tweener.Make(target, () => target.position.x, x => { var p = target.position; p.x = x; target.position = p; }, endValue, duration, Tweener.LerpF);
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
-            => Tweener.Make(target, () => target.position.y, y => { var p = target.position; p.y = y; target.position = p; }, endValue, duration, Tweener.LerpF);
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-            => Tweener.Make(target, () => target.position.z, z => { var p = target.position; p.z = z; target.position = p; }, endValue, duration, Tweener.LerpF);
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
             => Tweener.Make(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, Tweener.LerpV3);
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-            => Tweener.Make(target, () => target.localPosition.x, x => { var p = target.localPosition; p.x = x; target.localPosition = p; }, endValue, duration, Tweener.LerpF);
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
             => Tweener.Make(target, () => target.localPosition.y, y => { var p = target.localPosition; p.y = y; target.localPosition = p; }, endValue, duration, Tweener.LerpF);
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-            => Tweener.Make(target, () => target.localPosition.z, z => { var p = target.localPosition; p.z = z; target.localPosition = p; }, endValue, duration, Tweener.LerpF);
 
         // Transform rotation (Euler angles; Fast takes the shortest way on each axis)
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
@@ -72,18 +62,12 @@ namespace DG.Tweening
             => Tweener.Make(target, () => target.localScale, v => target.localScale = v, endValue, duration, Tweener.LerpV3);
         public static Tweener DOScale(this Transform target, float endValue, float duration)
             => DOScale(target, new Vector3(endValue, endValue, endValue), duration);
-        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
-            => Tweener.Make(target, () => target.localScale.x, x => { var p = target.localScale; p.x = x; target.localScale = p; }, endValue, duration, Tweener.LerpF);
         public static Tweener DOScaleY(this Transform target, float endValue, float duration)
             => Tweener.Make(target, () => target.localScale.y, y => { var p = target.localScale; p.y = y; target.localScale = p; }, endValue, duration, Tweener.LerpF);
-        public static Tweener DOScaleZ(this Transform target, float endValue, float duration)
-            => Tweener.Make(target, () => target.localScale.z, z => { var p = target.localScale; p.z = z; target.localScale = p; }, endValue, duration, Tweener.LerpF);
 
         // Light and Camera
         public static Tweener DOColor(this Light target, Color endValue, float duration)
             => Tweener.Make(target, () => target.color, c => target.color = c, endValue, duration, Tweener.LerpC);
-        public static Tweener DOIntensity(this Light target, float endValue, float duration)
-            => Tweener.Make(target, () => target.intensity, v => target.intensity = v, endValue, duration, Tweener.LerpF);
         public static Tweener DOColor(this Camera target, Color endValue, float duration)
             => Tweener.Make(target, () => target.backgroundColor, c => target.backgroundColor = c, endValue, duration, Tweener.LerpC);
 
@@ -108,13 +92,9 @@ namespace DG.Tweening
         public static Tweener DOColor(this Text target, Color endValue, float duration)
             => Tweener.Make(target, () => target.color, c => target.color = c, endValue, duration, Tweener.LerpC);
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-            => Tweener.Make(target, () => target.anchoredPosition, v => target.anchoredPosition = v, endValue, duration, Tweener.LerpV2);
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false)
             => Tweener.Make(target, () => target.anchoredPosition.x, x => { var p = target.anchoredPosition; p.x = x; target.anchoredPosition = p; }, endValue, duration, Tweener.LerpF);
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
             => Tweener.Make(target, () => target.anchoredPosition.y, y => { var p = target.anchoredPosition; p.y = y; target.anchoredPosition = p; }, endValue, duration, Tweener.LerpF);
-        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-            => Tweener.Make(target, () => target.sizeDelta, v => target.sizeDelta = v, endValue, duration, Tweener.LerpV2);
     }
 }

@@ -62,8 +62,7 @@ namespace UnityEngine
             t.m_localPosition = st.m_localPosition; t.m_localRotation = st.m_localRotation; t.m_localScale = st.m_localScale;
             if (st is RectTransform sr && t is RectTransform r)
             {
-                r.m_sizeDelta = sr.m_sizeDelta; r.m_anchorMin = sr.m_anchorMin; r.m_anchorMax = sr.m_anchorMax;
-                r.m_pivot = sr.m_pivot; r.m_offsetMin = sr.m_offsetMin; r.m_offsetMax = sr.m_offsetMax;
+                r.m_sizeDelta = sr.m_sizeDelta; r.m_pivot = sr.m_pivot;
             }
             map[src] = go; map[st] = t;
             if (parent != null) { t.m_parent = parent.m_transform; parent.m_transform.m_children.Add(t); }

@@ -54,8 +54,6 @@ namespace UnityEngine
     {
         internal bool m_awoken, m_started, m_onEnableSent;
 
-        public bool useGUILayout { get; set; } = true;
-
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
@@ -72,7 +70,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.m_methodName == methodName);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.m_routine == routine);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-        public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => Invoker.Add(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Invoker.Add(this, methodName, time, repeatRate);
@@ -80,8 +77,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) => Invoker.Cancel(this, methodName);
         public bool IsInvoking(string methodName) => Invoker.IsInvoking(this, methodName);
         public bool IsInvoking() => Invoker.IsInvoking(this, null);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

@@ -1,5 +1,5 @@
 // Stand-in for Unity's coroutines: Coroutine, YieldInstruction, WaitForSeconds (scaled time),
-// WaitForSecondsRealtime, CustomYieldInstruction (keepWaiting polled each frame), and the runner.
+// CustomYieldInstruction (keepWaiting polled each frame), and the runner.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,45 +15,12 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
         public object Current => null;
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        double m_until = -1;
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_until < 0) m_until = Time.s_unscaledTime + waitTime;
-                if (Time.s_unscaledTime < m_until) return true;
-                m_until = -1; return false;
-            }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p;
-        public WaitUntil(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => !m_p();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_p;
-        public WaitWhile(Func<bool> predicate) { m_p = predicate; }
-        public override bool keepWaiting => m_p();
     }
 
     public sealed class Coroutine : YieldInstruction

@@ -23,10 +23,6 @@ namespace UnityEngine.Events
             m_persistent.Add(new PersistentCall { target = target, method = method, arg = arg });
         }
 
-        public int GetPersistentEventCount() => m_persistent.Count;
-        public string GetPersistentMethodName(int index) => m_persistent[index].method;
-        public Object GetPersistentTarget(int index) => m_persistent[index].target;
-
         internal void InvokePersistent(object eventArg, bool hasEventArg)
         {
             foreach (var p in m_persistent.ToArray())

@@ -159,12 +159,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            foreach (var go in Engine.LiveObjects()) if (go.tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-
         public void SendMessage(string methodName, object value = null) => Engine.SendMessageTo(this, methodName, value);
     }
 }

@@ -9,15 +9,10 @@ namespace UnityEngine
 
         public static float deltaTime => s_inFixed ? fixedDeltaTime : s_deltaTime;
         public static float unscaledDeltaTime => s_unscaledDeltaTime;
-        public static float smoothDeltaTime => s_deltaTime;
         public static float time => s_inFixed ? (float)s_fixedTime : (float)s_time;
-        public static float timeSinceLevelLoad => (float)s_time;
-        public static float unscaledTime => (float)s_unscaledTime;
-        public static float fixedTime => (float)s_fixedTime;
         public static float realtimeSinceStartup => (float)s_unscaledTime;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static int frameCount { get; internal set; }
 
         internal static void Reset()

@@ -26,18 +26,11 @@ namespace UnityEngine.Networking
         public void Dispose() { }
     }
 
-    public class UploadHandlerRaw : UploadHandler
-    {
-        public UploadHandlerRaw(byte[] data) { this.data = data; }
-    }
-
     // Yielded by a coroutine; done on the frame after SendWebRequest.
     public class UnityWebRequestAsyncOperation : CustomYieldInstruction
     {
-        internal UnityWebRequest m_Request;
         internal int m_StartFrame;
 
-        public UnityWebRequest webRequest => m_Request;
         public bool isDone => Time.frameCount > m_StartFrame;
         public float progress => isDone ? 1f : 0f;
         public override bool keepWaiting => !isDone;
@@ -48,10 +41,8 @@ namespace UnityEngine.Networking
         public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbPOST = "POST";
 
         UnityWebRequestAsyncOperation m_Operation;
-        readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
@@ -63,38 +54,22 @@ namespace UnityEngine.Networking
 
         public string url { get; set; }
         public string method { get; set; } = kHttpVerbGET;
-        public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
 
         public bool isDone => m_Operation != null && m_Operation.isDone;
         public string error => isDone ? Offline.Error : null;
         public Result result => isDone ? Result.ConnectionError : Result.InProgress;
-        public bool isNetworkError => isDone;
-        public bool isHttpError => false;
-        public long responseCode => 0;
-        public float downloadProgress => isDone ? 1f : 0f;
-        public ulong downloadedBytes => 0;
 
         public static UnityWebRequest Get(string uri) =>
             new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
-        public static UnityWebRequest Post(string uri, string postData) =>
-            new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(),
-                new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(postData ?? "")));
-
-        public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
-        public string GetRequestHeader(string name) => m_Headers.TryGetValue(name, out var v) ? v : null;
-        public string GetResponseHeader(string name) => null;
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (m_Operation == null)
-                m_Operation = new UnityWebRequestAsyncOperation { m_Request = this, m_StartFrame = Time.frameCount };
+                m_Operation = new UnityWebRequestAsyncOperation { m_StartFrame = Time.frameCount };
             return m_Operation;
         }
-
-        public void Abort() { }
 
         public void Dispose()
         {
@@ -123,12 +98,7 @@ namespace UnityEngine
         public string error => isDone ? "Cannot connect to destination host" : null;
         public string text => "";
         public byte[] bytes => new byte[0];
-        public Dictionary<string, string> responseHeaders => new Dictionary<string, string>();
         public Texture2D texture => m_Texture ?? (m_Texture = new Texture2D(8, 8));
-        public Texture2D textureNonReadable => texture;
-
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "");
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s ?? "");
 
         public void Dispose() { }
     }

@@ -24,7 +24,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isPlaying { get { return true; } }
         public static string persistentDataPath { get { return persistent; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string version { get { return "1.0"; } }
         public static string identifier { get { return "com.example.cargame"; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }

@@ -29,7 +29,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains((int)key); }
         public static bool GetKeyDown(KeyCode key) { return downs.Contains((int)key); }
         public static bool GetKeyUp(KeyCode key) { return ups.Contains((int)key); }
-        public static bool GetMouseButton(int button) { return held.Contains((int)KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return downs.Contains((int)KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return ups.Contains((int)KeyCode.Mouse0 + button); }
 

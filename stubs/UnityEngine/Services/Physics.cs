@@ -41,7 +41,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
     }
 
     [Flags]
@@ -56,18 +55,13 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public RigidbodyConstraints constraints;
         public Vector3 centerOfMass;
-        public bool isKinematic;
         public bool useGravity = true;
-        public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void AddForce(Vector3 force) { velocity += force / mass * Time.fixedDeltaTime; }
     }
 
     public struct ContactPoint
@@ -112,7 +106,6 @@ namespace UnityEngine
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -128,7 +121,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         static readonly bool[,] ignored = new bool[32, 32];
         static readonly Dictionary<(Collider, Collider), bool> touching = new Dictionary<(Collider, Collider), bool>(new PairComparer());
@@ -151,8 +143,6 @@ namespace UnityEngine
             ignored[layer1, layer2] = ignore;
             ignored[layer2, layer1] = ignore;
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored[layer1, layer2]; }
 
         // A collider's box in the world: centre, rotation and half extents along its own axes.
         struct Box

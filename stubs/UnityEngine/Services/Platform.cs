@@ -25,7 +25,6 @@ namespace UnityEngine
                 return Convert.ToHexString(hash).ToLowerInvariant();
             }
         }
-        public static string deviceModel { get { return "Android Phone"; } }
     }
 
     /// <summary>Writes to Console.Out with a prefix per kind.</summary>
@@ -37,7 +36,6 @@ namespace UnityEngine
         public static void LogWarning(object message) { Console.Out.WriteLine("[Warning] " + Text(message)); }
         public static void LogError(object message) { Console.Out.WriteLine("[Error] " + Text(message)); }
         public static void LogException(Exception exception) { Console.Out.WriteLine("[Exception] " + exception); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
     }
 
     /// <summary>Serialises public and [SerializeField] fields, as Unity's serializer does.</summary>

@@ -15,7 +15,6 @@ namespace UnityEngine.Playables
         public static PlayableGraph Create() => new PlayableGraph();
         public static PlayableGraph Create(string name) => new PlayableGraph();
         public IExposedPropertyTable GetResolver() => m_Resolver;
-        public void SetResolver(IExposedPropertyTable resolver) { m_Resolver = resolver; }
         public bool IsValid() => true;
         public void Destroy() { }
     }
@@ -40,38 +39,13 @@ namespace UnityEngine.Playables
         public static ScriptPlayable<T> Create(PlayableGraph graph, T template, int inputCount = 0) =>
             new ScriptPlayable<T> { m_Behaviour = template ?? new T(), m_InputCount = inputCount };
 
-        public T GetBehaviour() => m_Behaviour;
-        public int GetInputCount() => m_InputCount;
         public void SetInputCount(int value) { m_InputCount = value; }
 
         public static implicit operator Playable(ScriptPlayable<T> p) => new Playable { m_Behaviour = p.m_Behaviour, m_InputCount = p.m_InputCount };
     }
 
-    public static class PlayableExtensions
-    {
-        public static void SetInputCount<U>(this U playable, int value) where U : struct, IPlayable
-        {
-            // Boxed copies cannot write back to the caller's struct; the count is not read anywhere.
-        }
-        public static int GetInputCount<U>(this U playable) where U : struct, IPlayable => 0;
-    }
-
-    public struct FrameData
-    {
-        public float deltaTime;
-        public float weight;
-    }
-
     public abstract class PlayableBehaviour : IPlayableBehaviour
     {
-        public virtual void OnGraphStart(Playable playable) { }
-        public virtual void OnGraphStop(Playable playable) { }
-        public virtual void OnPlayableCreate(Playable playable) { }
-        public virtual void OnPlayableDestroy(Playable playable) { }
-        public virtual void OnBehaviourPlay(Playable playable, FrameData info) { }
-        public virtual void OnBehaviourPause(Playable playable, FrameData info) { }
-        public virtual void PrepareFrame(Playable playable, FrameData info) { }
-        public virtual void ProcessFrame(Playable playable, FrameData info, object playerData) { }
     }
 
     public abstract class PlayableAsset : ScriptableObject, IPlayableAsset

@@ -7,8 +7,6 @@ namespace UnityEngine.UI
 {
     public class GraphicRaycaster : UIBehaviour
     {
-        public bool ignoreReversedGraphics { get; set; } = true;
-
         // The active, enabled Graphics below this object whose raycastTarget is true and that no
         // CanvasGroup with blocksRaycasts == false hides.
         public virtual void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)

@@ -10,11 +10,8 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;
-        [SerializeField] Graphic m_TargetGraphic;
 
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-        public virtual bool IsInteractable() => interactable;
         public virtual void Select() { }
     }
 
@@ -27,8 +24,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        [SerializeField] bool m_AllowSwitchOff;
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
     }
 
     public class Toggle : Selectable
@@ -53,8 +48,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public void SetIsOnWithoutNotify(bool value) { m_IsOn = value; }
     }
 
     public class InputField : Selectable
@@ -72,7 +65,6 @@ namespace UnityEngine.UI
         public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = value; }
         public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
         public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
-        public bool isFocused => false;
 
         // Setting text applies characterLimit and invokes onValueChanged when it changes, as in Unity.
         public string text
@@ -88,10 +80,6 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(v);
             }
         }
-
-        public void SetTextWithoutNotify(string value) { m_Text = value ?? ""; }
-        public void ActivateInputField() { }
-        public void DeactivateInputField() { }
     }
 
     public class Slider : Selectable
@@ -105,18 +93,9 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged = new SliderEvent();
         public bool wholeNumbers { get => m_WholeNumbers; set => m_WholeNumbers = value; }
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
 
         // Clamped to min..max (rounded with wholeNumbers); a change invokes onValueChanged.
         public float value { get => m_Value; set => Set(value, true); }
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
-        }
-
-        public void SetValueWithoutNotify(float input) { Set(input, false); }
 
         void Set(float input, bool notify)
         {
@@ -133,25 +112,12 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] RectTransform m_Content;
-        [SerializeField] RectTransform m_Viewport;
-        [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
-        Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
         public RectTransform content { get => m_Content; set => m_Content = value; }
-        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => m_NormalizedPosition.x = value; }
-        public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => m_NormalizedPosition.y = value; }
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-        }
         public Vector2 velocity { get; set; }
         [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public void StopMovement() { velocity = Vector2.zero; }
     }
 }

@@ -13,10 +13,8 @@ namespace UnityEngine
     {
         string m_Playing;
         [SerializeField] AnimationClip m_Animation;
-        [SerializeField] bool m_PlayAutomatically = true;
 
         public AnimationClip clip { get => m_Animation; set => m_Animation = value; }
-        public bool playAutomatically { get => m_PlayAutomatically; set => m_PlayAutomatically = value; }
         public bool isPlaying => m_Playing != null;
 
         public bool Play() { m_Playing = clip != null ? clip.name : ""; return true; }
@@ -32,11 +30,7 @@ namespace UnityEngine
         public float speed { get => m_Speed; set => m_Speed = value; }
         public void Play(string stateName) { }
         public void Play(string stateName, int layer) { }
-        public void SetTrigger(string name) { }
-        public void ResetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
         public void SetFloat(string name, float value) { }
-        public void SetInteger(string name, int value) { }
     }
 
     [Serializable]
@@ -68,11 +62,6 @@ namespace UnityEngine
 
         public int length => keys.Length;
         public Keyframe this[int index] => keys[index];
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            Linear(timeStart, valueStart, timeEnd, valueEnd);
 
         public float Evaluate(float time)
         {

@@ -21,7 +21,6 @@ namespace UnityEngine
         public bool LoadImage(byte[] data) => true;
         public bool LoadImage(byte[] data, bool markNonReadable) => true;
         public Color GetPixel(int x, int y) => Color.clear;
-        public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
     }
 
@@ -71,21 +70,16 @@ namespace UnityEngine
 
     public class Mesh : Object
     {
-        public Vector3[] vertices { get; set; } = new Vector3[0];
-
         // No geometry to merge: the combined mesh stays empty.
         public void CombineMeshes(CombineInstance[] combine) { }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { }
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { }
         public void Clear() { }
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
     }
 
     public struct CombineInstance
     {
         public Mesh mesh { get; set; }
-        public int subMeshIndex { get; set; }
         public Matrix4x4 transform { get; set; }
     }
 

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         const float FrameTime = 1f / 60f; // unscaled length of one engine frame
         bool m_Playing;
-        bool m_Paused;
         int m_StartFrame;
         float m_Offset;
 
@@ -13,7 +12,6 @@ namespace UnityEngine
         [SerializeField] float m_Volume = 1f;
         [SerializeField] float m_Pitch = 1f;
         [SerializeField] bool m_Loop;
-        [SerializeField] bool m_Mute;
         [SerializeField] bool m_PlayOnAwake = true;
         [SerializeField] float m_SpatialBlend;
         [SerializeField] float m_MinDistance = 1f;
@@ -23,7 +21,6 @@ namespace UnityEngine
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
         public float pitch { get => m_Pitch; set => m_Pitch = value; }
         public bool loop { get => m_Loop; set => m_Loop = value; }
-        public bool mute { get => m_Mute; set => m_Mute = value; }
         public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         public float spatialBlend { get => m_SpatialBlend; set => m_SpatialBlend = Mathf.Clamp01(value); }
         public float minDistance { get => m_MinDistance; set => m_MinDistance = value; }
@@ -46,26 +43,16 @@ namespace UnityEngine
         public void Play()
         {
             m_Playing = clip != null;
-            m_Paused = false;
             m_StartFrame = Time.frameCount;
             m_Offset = 0f;
         }
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); }
-        public void Stop() { m_Playing = false; m_Paused = false; }
+        public void Stop() { m_Playing = false; }
         public void Pause()
         {
             if (!isPlaying) return;
             m_Offset += (Time.frameCount - m_StartFrame) * FrameTime * System.Math.Abs(pitch);
             m_Playing = false;
-            m_Paused = true;
-        }
-        public void UnPause()
-        {
-            if (!m_Paused) return;
-            m_Paused = false;
-            m_Playing = true;
-            m_StartFrame = Time.frameCount;
         }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }

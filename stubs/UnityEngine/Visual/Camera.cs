@@ -8,16 +8,12 @@ namespace UnityEngine
     {
         [SerializeField] Color m_BackGroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         [SerializeField] float m_FieldOfView = 60f;
-        [SerializeField] float m_NearClipPlane = 0.3f;
-        [SerializeField] float m_FarClipPlane = 1000f;
         [SerializeField] bool m_Orthographic;
         [SerializeField] float m_OrthographicSize = 5f;
         [SerializeField] float m_Depth;
 
         public Color backgroundColor { get => m_BackGroundColor; set => m_BackGroundColor = value; }
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public float farClipPlane { get => m_FarClipPlane; set => m_FarClipPlane = value; }
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
         public float depth { get => m_Depth; set => m_Depth = value; }
@@ -54,25 +50,6 @@ namespace UnityEngine
             float sx = (local.x / hw * 0.5f + 0.5f) * pixelWidth;
             float sy = (local.y / hh * 0.5f + 0.5f) * pixelHeight;
             return new Vector3(sx, sy, local.z);
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            float hh = HalfHeight(position.z);
-            float hw = hh * aspect;
-            Vector3 local = new Vector3((position.x / pixelWidth - 0.5f) * 2f * hw, (position.y / pixelHeight - 0.5f) * 2f * hh, position.z);
-            return transform.position + transform.rotation * local;
-        }
-
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            if (orthographic)
-            {
-                Vector3 p = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-                return new Ray(p, transform.rotation * Vector3.forward);
-            }
-            Vector3 far = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
-            return new Ray(transform.position, far - transform.position);
         }
     }
 }

@@ -1,18 +1,11 @@
 // Stand-in for Unity's Canvas and CanvasGroup: value holders ([SerializeField] fields, so Instantiate copies them).
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
     public class Canvas : Behaviour
     {
-        [SerializeField] RenderMode m_RenderMode;
-        [SerializeField] Camera m_Camera;
         [SerializeField] int m_SortingOrder;
 
-        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
-        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
         public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-        public float scaleFactor => 1f;
     }
 
     public class CanvasGroup : Behaviour

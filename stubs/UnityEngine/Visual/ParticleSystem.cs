@@ -13,13 +13,11 @@ namespace UnityEngine
             public bool loop { get => ps.loop; set => ps.loop = value; }
             public float startLifetime { get => ps.startLifetime; set => ps.startLifetime = value; }
             public float startSpeed { get => ps.startSpeed; set => ps.startSpeed = value; }
-            public float startDelay { get => ps.m_StartDelay; set => ps.m_StartDelay = value; }
             public Color startColor { get => ps.startColor; set => ps.startColor = value; }
             public bool playOnAwake { get => ps.playOnAwake; set => ps.playOnAwake = value; }
         }
 
         [SerializeField] float m_Duration = 5f;
-        [SerializeField] float m_StartDelay;
         [SerializeField] bool m_Loop = true;
         [SerializeField] float m_StartLifetime = 5f;
         [SerializeField] float m_StartSpeed = 5f;
@@ -39,8 +37,6 @@ namespace UnityEngine
         public float duration => m_Duration;
 
         public bool isPlaying => m_Playing && !m_Paused;
-        public bool isPaused => m_Paused;
-        public bool isStopped => !m_Playing;
 
         public void Play() { m_Playing = true; m_Paused = false; }
         public void Play(bool withChildren) { Play(); }

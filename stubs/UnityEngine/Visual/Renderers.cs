@@ -40,10 +40,8 @@ namespace UnityEngine
     public class TrailRenderer : Renderer
     {
         [SerializeField] float m_Time = 5f;
-        [SerializeField] bool m_Emitting = true;
 
         public float time { get => m_Time; set => m_Time = value; }
-        public bool emitting { get => m_Emitting; set => m_Emitting = value; }
         public void Clear() { }
     }
 
