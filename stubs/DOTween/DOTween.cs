@@ -29,15 +29,15 @@ namespace DG.Tweening
             return s;
         }
 
-        /// <summary>Kills every tween whose target or id is targetOrId; returns how many.</summary>
-        public static int Kill(object targetOrId, bool complete = false)
+        /// <summary>Kills every tween whose target is target; returns how many.</summary>
+        public static int Kill(object target, bool complete = false)
         {
-            if (targetOrId == null) return 0;
+            if (target == null) return 0;
             int n = 0;
             foreach (var t in TweenManager.All)
             {
                 if (!t.isActive || t.parent != null) continue;
-                if (ReferenceEquals(t.target, targetOrId) || (t.id != null && t.id.Equals(targetOrId)))
+                if (ReferenceEquals(t.target, target))
                 {
                     t.DoKill(complete);
                     n++;
@@ -58,12 +58,6 @@ namespace DG.Tweening
     {
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
         { if (t != null) t.autoKill = autoKillOnCompletion; return t; }
-
-        public static T SetId<T>(this T t, object id) where T : Tween
-        { if (t != null) t.id = id; return t; }
-
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        { if (t != null) t.target = target; return t; }
 
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
@@ -107,13 +101,8 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         { if (t != null && !t.startedUp) t.delay = Math.Max(delay, 0f); return t; }
 
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStart = action; return t; }
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPlay = action; return t; }
-        public static T OnPause<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onPause = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onUpdate = action; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onComplete = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { if (t != null) t.onKill = action; return t; }
 
         public static Sequence Append(this Sequence s, Tween t) { if (s != null) s.Add(s.Duration, t); return s; }
         public static Sequence Join(this Sequence s, Tween t) { if (s != null) s.Add(s.LastStart, t); return s; }
@@ -129,7 +118,6 @@ namespace DG.Tweening
         public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1f) { if (t != null) t.DoRestart(includeDelay, changeDelayTo); }
         public static T Pause<T>(this T t) where T : Tween { if (t != null) t.DoPause(); return t; }
         public static T Play<T>(this T t) where T : Tween { if (t != null) t.DoPlay(); return t; }
-        public static bool IsActive(this Tween t) => t != null && t.isActive;
         public static bool IsPlaying(this Tween t) => t != null && t.isActive && t.isPlaying;
         public static bool IsComplete(this Tween t) => t != null && t.isActive && t.isCompleted;
         public static int CompletedLoops(this Tween t) => t == null ? 0 : t.completedLoops;

@@ -18,8 +18,7 @@ namespace DG.Tweening
     public abstract class Tween
     {
         public object target;
-        public object id;
-        public TweenCallback onStart, onPlay, onPause, onUpdate, onStepComplete, onComplete, onKill;
+        public TweenCallback onUpdate, onComplete;
 
         internal float duration, delay;
         internal int loops = 1;
@@ -70,8 +69,7 @@ namespace DG.Tweening
             startedUp = true;
             playedOnce = true;
             try { Startup(); }
-            catch (Exception e) { Debug.LogWarning("[DOTween] tween start failed, killed: " + e.Message); KillSilently(); return; }
-            TweenManager.Fire(onStart);
+            catch (Exception e) { Debug.LogWarning("[DOTween] tween start failed, killed: " + e.Message); KillSilently(); }
         }
 
         // Moves to time t (delay excluded, all loops), applies the value and fires the callbacks.
@@ -110,7 +108,6 @@ namespace DG.Tweening
             if (!ApplySafe(lt, loopIndex, fire)) return;
             if (!fire) return;
             TweenManager.Fire(onUpdate);
-            for (int i = prevLoops; i < completedLoops && isActive; i++) TweenManager.Fire(onStepComplete);
             if (complete && !isCompleted && isActive)
             {
                 isCompleted = true;
@@ -147,7 +144,6 @@ namespace DG.Tweening
             if (complete) DoComplete();
             if (!isActive) return;
             KillSilently();
-            TweenManager.Fire(onKill);
         }
 
         internal void DoComplete()
@@ -178,14 +174,12 @@ namespace DG.Tweening
         {
             if (!isActive || !isPlaying) return;
             isPlaying = false;
-            TweenManager.Fire(onPause);
         }
 
         internal void DoPlay()
         {
             if (!isActive || isPlaying || isCompleted) return;
             isPlaying = true;
-            TweenManager.Fire(onPlay);
         }
     }
 

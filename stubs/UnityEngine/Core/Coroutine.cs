@@ -133,13 +133,10 @@ namespace UnityEngine
         internal static void Add(MonoBehaviour b, string name, float time, float rate) =>
             s_list.Add(new Entry { b = b, name = name, at = Time.s_time + time, rate = rate });
 
-        internal static void Cancel(MonoBehaviour b, string name)
+        internal static void Cancel(MonoBehaviour b)
         {
-            foreach (var e in s_list) if (e.b == (object)b && (name == null || e.name == name)) e.dead = true;
+            foreach (var e in s_list) if (e.b == (object)b) e.dead = true;
         }
-
-        internal static bool IsInvoking(MonoBehaviour b, string name) =>
-            s_list.Exists(e => !e.dead && e.b == (object)b && (name == null || e.name == name));
 
         internal static void RunFrame()
         {

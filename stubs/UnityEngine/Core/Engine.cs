@@ -266,7 +266,7 @@ namespace UnityEngine
                 foreach (var c in go.m_components)
                 {
                     c.m_destroyed = true;
-                    if (c is MonoBehaviour b) { Coroutines.Stop(b, x => true); Invoker.Cancel(b, null); }
+                    if (c is MonoBehaviour b) { Coroutines.Stop(b, x => true); Invoker.Cancel(b); }
                 }
             }
             root.m_transform.m_parent?.m_children.Remove(root.m_transform);
@@ -279,7 +279,7 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy) Deactivate(b, true);
                 if (b.m_awoken) Messages.Call(b, "OnDestroy", null, false);
-                Invoker.Cancel(b, null);
+                Invoker.Cancel(b);
             }
             c.m_destroyed = true;
             go?.m_components.Remove(c);

@@ -49,7 +49,6 @@ namespace UnityEngine
         internal bool IsLive => !m_isAsset && !m_destroyed;
 
         public Scene scene => new Scene { m_name = m_isAsset ? null : (transform.root.gameObject.m_dontDestroy ? "DontDestroyOnLoad" : "Main") };
-        public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)
         {
@@ -95,19 +94,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => Collect<T>(this, true, false).ToArray();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Collect<T>(this, true, includeInactive).ToArray();
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect(this, type, true, includeInactive).ToArray();
-
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = m_transform; t != null; t = t.m_parent) { var c = t.m_gameObject.GetComponent(type); if (c != null) return c; }
-            return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var r = new List<T>();
-            for (var t = m_transform; t != null; t = t.m_parent) r.AddRange(Collect<T>(t.m_gameObject, false, true));
-            return r.ToArray();
-        }
 
         static List<T> Collect<T>(GameObject go, bool children, bool includeInactive, bool firstOnly = false)
         {
@@ -158,7 +144,5 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public void SendMessage(string methodName, object value = null) => Engine.SendMessageTo(this, methodName, value);
     }
 }

@@ -32,10 +32,6 @@ namespace UnityEngine.EventSystems
             get => s_Current != null ? s_Current : FindObjectOfType<EventSystem>();
             set => s_Current = value;
         }
-
-        // No pointer is ever over the UI here.
-        public bool IsPointerOverGameObject() => false;
-        public bool IsPointerOverGameObject(int pointerId) => false;
     }
 
     public class BaseEventData
@@ -53,7 +49,6 @@ namespace UnityEngine.EventSystems
         public float distance;
         public float index;
         public int depth;
-        public int sortingOrder;
         public Vector3 worldPosition;
         public Vector2 screenPosition;
         public void Clear() { this = default(RaycastResult); }
@@ -61,15 +56,12 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
-        public InputButton button { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }

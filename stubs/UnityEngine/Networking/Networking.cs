@@ -38,8 +38,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress = 0, Success = 1, ConnectionError = 2, ProtocolError = 3, DataProcessingError = 4 }
-
         public const string kHttpVerbGET = "GET";
 
         UnityWebRequestAsyncOperation m_Operation;
@@ -59,7 +57,6 @@ namespace UnityEngine.Networking
 
         public bool isDone => m_Operation != null && m_Operation.isDone;
         public string error => isDone ? Offline.Error : null;
-        public Result result => isDone ? Result.ConnectionError : Result.InProgress;
 
         public static UnityWebRequest Get(string uri) =>
             new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);

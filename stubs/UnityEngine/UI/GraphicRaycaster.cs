@@ -54,8 +54,5 @@ namespace UnityEngine
 
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) =>
             cam != null ? (Vector2)cam.WorldToScreenPoint(worldPoint) : new Vector2(worldPoint.x, worldPoint.y);
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => true;
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) => true;
     }
 }

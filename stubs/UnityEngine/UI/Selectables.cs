@@ -58,13 +58,11 @@ namespace UnityEngine.UI
         [SerializeField] string m_Text = "";
         [SerializeField] int m_CharacterLimit;
         [SerializeField] Text m_TextComponent;
-        [SerializeField] Graphic m_Placeholder;
 
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = value; }
         public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
-        public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
 
         // Setting text applies characterLimit and invokes onValueChanged when it changes, as in Unity.
         public string text

@@ -21,7 +21,6 @@ namespace UnityEngine
         public bool LoadImage(byte[] data) => true;
         public bool LoadImage(byte[] data, bool markNonReadable) => true;
         public Color GetPixel(int x, int y) => Color.clear;
-        public void Apply() { }
     }
 
     public class Sprite : Object

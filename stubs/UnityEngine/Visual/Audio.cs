@@ -54,8 +54,6 @@ namespace UnityEngine
             m_Offset += (Time.frameCount - m_StartFrame) * FrameTime * System.Math.Abs(pitch);
             m_Playing = false;
         }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class AudioListener : Behaviour

@@ -1,12 +1,7 @@
 // Stand-in for Unity's Canvas and CanvasGroup: value holders ([SerializeField] fields, so Instantiate copies them).
 namespace UnityEngine
 {
-    public class Canvas : Behaviour
-    {
-        [SerializeField] int m_SortingOrder;
-
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Behaviour
     {
