@@ -20,11 +20,6 @@ public class EventDispatcher
         Add(eventName, arg => handler(Convert<T>(arg)));
     }
 
-    public void RemoveAllListeners(string eventName)
-    {
-        listeners.Remove(eventName);
-    }
-
     public void DispatchEvent(string eventName)
     {
         Dispatch(eventName, null);

@@ -125,15 +125,6 @@ public class GameController : MonoBehaviour
 
     void Start()
     {
-        if (qianDaoPanel == null && MrAdManager.Instance != null && MrAdManager.Instance.qiandaoScript != null)
-        {
-            qianDaoPanel = MrAdManager.Instance.qiandaoScript.qiandaoPanel;
-        }
-        GameObject canvas = GameObject.Find("Canvas");
-        if (firstStart == null && canvas != null)
-        {
-            firstStart = FindInChildren<FirstStart>(canvas.transform);
-        }
         int maxCar = GameData.Instance.maxCarLevel;
         int carId = Mathf.Clamp(PlayerPrefs.GetInt(CurrentCarKey, maxCar), 1, maxCar);
         currentCarItem = SlotManager.Instance.GetCarItemById(carId);
@@ -396,8 +387,8 @@ public class GameController : MonoBehaviour
             return;
         }
         car.carFBXRoot = model.transform;
-        BoxCollider box = FindInChildren<BoxCollider>(model.transform);
-        MeshRenderer mesh = box != null ? FindInChildren<MeshRenderer>(box.transform) : null;
+        BoxCollider box = model.GetComponentInChildren<BoxCollider>(true);
+        MeshRenderer mesh = box != null ? box.GetComponentInChildren<MeshRenderer>(true) : null;
         car.carBox = mesh != null ? mesh.transform : model.transform;
         GameObject driftTrailRoot = new GameObject("DriftTrailRoot");
         driftTrailRoot.transform.SetParent(model.transform, false);
@@ -431,25 +422,6 @@ public class GameController : MonoBehaviour
             model.SetActive(false);
             Destroy(model);
         }
-    }
-
-    /// <summary> 在子孙物体中查找组件（包括未激活的） </summary>
-    private static T FindInChildren<T>(Transform t) where T : Component
-    {
-        T component = t.GetComponent<T>();
-        if (component != null)
-        {
-            return component;
-        }
-        for (int i = 0; i < t.childCount; i++)
-        {
-            component = FindInChildren<T>(t.GetChild(i));
-            if (component != null)
-            {
-                return component;
-            }
-        }
-        return null;
     }
     #endregion
 

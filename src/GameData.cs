@@ -296,7 +296,7 @@ public class GameData : MonoBehaviour
     {
         DateTime now = DateTime.Now;
         string today = now.Year + "," + now.Month + "," + now.Day;
-        return string.IsNullOrEmpty(challengTimeStr) || challengTimeStr != today;
+        return challengTimeStr != today;
     }
 
     private static double GetDouble(string key, double defaultValue)
