@@ -88,6 +88,7 @@ namespace UnityEngine
         {
             foreach (var b in s_behaviours.ToArray())
                 if (!b.m_destroyed && b.m_gameObject.IsLive) Messages.Call(b, "OnApplicationQuit", null, false);
+            PlayerPrefs.Save();
         }
 
         public static void DestroyScene()

@@ -1,5 +1,6 @@
-// Stand-in for Unity's PlayerPrefs: a key/value store written through to
-// <persistentDataPath>/playerprefs.json on every change, reloaded when persistentDataPath changes.
+// Stand-in for Unity's PlayerPrefs: a key/value store written to <persistentDataPath>/playerprefs.json
+// by Save() and when the application quits (Engine.Quit), as Unity does; reloaded when
+// persistentDataPath changes.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -40,7 +41,6 @@ namespace UnityEngine
         static void Set(string key, object value)
         {
             Store[key] = value;
-            Save();
         }
 
         static T Get<T>(string key, T defaultValue)
