@@ -182,7 +182,8 @@ public static class Program
     /// <summary>A tap: pointer down, up and click handlers, then the Button or Toggle.</summary>
     public static void Tap(GameObject go)
     {
-        if (!go.activeInHierarchy)
+        CanvasGroup group = go.GetComponent<CanvasGroup>();
+        if (!go.activeInHierarchy || (group != null && !group.blocksRaycasts))
         {
             throw new ArgumentException(go.name + " is not active");
         }

@@ -37,6 +37,8 @@ public class BuyCarManager : MonoBehaviour
 	{
 		yield return 1;
 		InitActiveItem();
+		if (UIManager.Instance.IsGetPanel(PanelType.MainPanel))
+			((MainPanel)UIManager.Instance.GetPanel(PanelType.MainPanel)).RefreshQuickCar();
     }
 
     /// <summary>

@@ -1225,7 +1225,7 @@ public class CarController : MonoBehaviour
                 GameController.Instance.guidePanel.GameFail();
             }else
             {
-                if (GameController.Instance.packageType == PackageType.正常包)
+                if (GameController.Instance.packageType == PackageType.评测包)
                 {
                     GameController.Instance.GameOver();
                 }
@@ -1272,7 +1272,7 @@ public class CarController : MonoBehaviour
                 MultiContinueGame();
             }else
             {
-                if (GameController.Instance.packageType == PackageType.正常包)
+                if (GameController.Instance.packageType == PackageType.评测包)
                 {
                     GameController.Instance.MultiplayerGameOver();
                 }

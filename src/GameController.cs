@@ -270,14 +270,23 @@ public class GameController : MonoBehaviour
     /// <summary> 先隐藏，delay秒后再显示 </summary>
     public void DelayActive(GameObject go, float delay)
     {
+        // Held back by an invisible, untappable group, so a panel may still hide it meanwhile.
         string key = "DelayActive" + go.GetInstanceID();
-        go.SetActive(false);
+        CanvasGroup group = go.GetComponent<CanvasGroup>();
+        if (group == null)
+        {
+            group = go.AddComponent<CanvasGroup>();
+        }
+        go.SetActive(true);
+        group.alpha = 0;
+        group.blocksRaycasts = false;
         TimerManager.Destroy(key);
         TimerManager.AddDelayTimer(key, delay, args =>
         {
-            if (go != null)
+            if (group != null)
             {
-                go.SetActive(true);
+                group.alpha = 1;
+                group.blocksRaycasts = true;
             }
         });
     }

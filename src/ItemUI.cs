@@ -134,7 +134,7 @@ public class ItemUI : MonoBehaviour
     {
         outputcoin_recttrans.localPosition = Vector3.zero;
         outputcoin_text.enabled = true;
-        decimal valueUI = item.OutputGold_second * (decimal)time;
+        decimal valueUI = item.OutputGold_second * (decimal)(time * Mathf.Max(1, BuyCarManager.Instance.coinSpeed));
         string count = string.Empty;
         count = MyExtension.FormatNum(valueUI, 2);
         outputcoin_text.text = "+$" + count;

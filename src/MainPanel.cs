@@ -141,6 +141,7 @@ public class MainPanel : BasePanel
         qianDaoBtn.onClick.AddListener(QianDaoBtnClick);//签到按钮点击事件监听
         taskBtn.onClick.AddListener(TaskBtnClick);//任务按钮点击事件监听
         shopBtn.onClick.AddListener(ShopBtnClick);//商店按钮点击事件监听
+        userCurrencyAddBtn.onClick.AddListener(AddCurrencyBtnClick);//货币添加按钮点击事件监听
         fastSpeedBtn.onClick.AddListener(UpSpeedPanel);//快速加速按钮点击事件监听
         autoComposeBtn.onClick.AddListener(AutoComposeBtnClick);
         redeemBtn.onClick.AddListener(MrAdManager.Instance.RedeemOpenBtnClick);
@@ -1045,17 +1046,6 @@ public class MainPanel : BasePanel
                 if (p.product.name.Equals("1元购买")) {
                     UIManager.Instance.GetPanel(PanelType.LotteryPanel).OnEnter();
                     ((LotteryPanel)UIManager.Instance.GetPanel(PanelType.LotteryPanel)).StartLottery();
-                    Api.Consume(p);
-                }
-                if (p.product.name.Equals("6元获取所有奖励")) {
-                    double cj = (double)SlotPanel.Instance.UpdateOutccputSpeed();
-                    CurrencyEffect.PlayEffect(CurrencyEffect.CurrencyType.coin,100,Vector3.zero);
-                    GameData.Instance.coinNum += (cj * 28 * 60 * 60);
-                    GameController.Instance.AddFreeCar(4,4);
-                    GameController.Instance.Addup5SpeedTime();
-                    CurrencyEffect.PlayEffect(CurrencyEffect.CurrencyType.diamond,100,Vector3.zero);
-                    GameData.Instance.diamondsNum += 20;
-                    GameController.Instance.AddupSpeedTime();
                     Api.Consume(p);
                 }
                 if (p.product.name.Equals("双倍签到奖励")) {

@@ -358,6 +358,7 @@ namespace System.NumericalUtil
             rewardBtn.gameObject.SetActive(true);
             GameController.Instance.AdObjActive(doubleBtn.gameObject);
             openDescBtn.gameObject.SetActive(true);
+            closeBtn.gameObject.SetActive(true);
         }
 
 

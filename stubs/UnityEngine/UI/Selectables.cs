@@ -22,8 +22,14 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
+    // Switch-off not allowed, as Unity's default. The toggles sit under the group's object, as views place them.
     public class ToggleGroup : UIBehaviour
     {
+        internal void NotifyToggleOn(Toggle on)
+        {
+            foreach (Toggle t in GetComponentsInChildren<Toggle>(true))
+                if (t != on && t.group == this && t.isOn) t.Set(false);
+        }
     }
 
     public class Toggle : Selectable
@@ -37,16 +43,24 @@ namespace UnityEngine.UI
         public ToggleEvent onValueChanged = new ToggleEvent();
         public ToggleGroup group { get => m_Group; set => m_Group = value; }
 
-        // Setting a different value invokes onValueChanged, as in Unity.
+        // Setting a different value invokes onValueChanged, as in Unity. In a group the toggle that is
+        // on stays on, and turning one on turns the others off first.
         public bool isOn
         {
             get => m_IsOn;
             set
             {
-                if (m_IsOn == value) return;
+                if (m_IsOn == value || (!value && m_Group != null)) return;
                 m_IsOn = value;
+                if (m_Group != null) m_Group.NotifyToggleOn(this);
                 onValueChanged.Invoke(value);
             }
+        }
+
+        internal void Set(bool value)
+        {
+            m_IsOn = value;
+            onValueChanged.Invoke(value);
         }
     }
 
