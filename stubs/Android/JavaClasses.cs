@@ -1,7 +1,9 @@
 // Stand-in for the phone's Java SDK: the Java classes behind AndroidJavaClass, as small C# classes.
-// Ads are always ready; a rewarded ad answers Reward then Close, an interstitial Expose then Close. Every purchase
-// answers not paid. Config is synced with ads on. Everything else is only recorded (Phone.Log).
+// Ads are always ready; a rewarded ad answers Reward then Close, an interstitial Expose then Close, an OPPO native
+// ad fills. Every purchase answers not paid. The channel and the config answer are the phone's settings
+// (Phone.Settings); config is synced. Everything else is only recorded (Phone.Log).
 using System;
+using System.Text.Json;
 using UnityEngine;
 
 namespace PhoneSdk
@@ -83,12 +85,11 @@ namespace PhoneSdk
         }
     }
 
-    /// <summary>tj.CFG.Api (fields) and tj.CFG.ExApi (WaitSync).</summary>
+    /// <summary>tj.CFG.Api (fields) and tj.CFG.ExApi (WaitSync). Ads are shielded unless the config answer has
+    /// "ad":"on"; the policy shows unless it has "policyEnable":"off".</summary>
     public class Config : JavaSide
     {
         public static bool Synced = true;
-        public static bool Shield = false;
-        public static bool Policy = true;
 
         public Config(string className) : base(className) { }
 
@@ -97,8 +98,8 @@ namespace PhoneSdk
             switch (field)
             {
                 case "synced": return Synced;
-                case "shield": return Shield;
-                case "policy": return Policy;
+                case "shield": return Phone.Settings.ConfigValue("ad") != "on";
+                case "policy": return Phone.Settings.ConfigValue("policyEnable") != "off";
                 default: return null;
             }
         }
@@ -113,9 +114,6 @@ namespace PhoneSdk
     /// <summary>tj.APP.Api and tj.APP.ExApi: app information; Quit, UserAgreement, PrivacyPolicy are recorded.</summary>
     public class AppInfo : JavaSide
     {
-        /// <summary>A store channel with no special branch in the game (it is in RateApp's market map).</summary>
-        public static string Channel = "google";
-
         public AppInfo(string className) : base(className) { }
 
         public override object Call(string method, object[] args)
@@ -128,24 +126,38 @@ namespace PhoneSdk
                 case "PackageName": return Application.identifier;
                 case "VersionName": return "1.0";
                 case "VersionCode": return 1;
-                case "Channel": return Channel;
+                case "Channel": return Phone.Settings.Channel;
                 default: return null;
             }
         }
     }
 
-    /// <summary>tj.sdk.oppo.mobad.Act: native ads never fill.</summary>
+    /// <summary>tj.sdk.oppo.mobad.Act: a native ad always fills, a plain one whose images are web addresses
+    /// (offline, their downloads fail); its show and click are recorded.</summary>
     public class OppoMobAd : JavaSide
     {
+        static int count;
+
         public OppoMobAd(string className) : base(className) { }
-        public override object Call(string method, object[] args) => method == "GetNativeCustom" ? "" : null;
+
+        public override object Call(string method, object[] args)
+        {
+            if (method != "GetNativeCustom") return null; // ShowNativeCustom, ClickNativeCustom: recorded only
+            int n = ++count;
+            string url = "https://ads.example/native/" + n + "/";
+            return JsonSerializer.Serialize(new
+            {
+                guid = "native-" + n, title = "Ad " + n, desc = "A native ad",
+                iconUrl = url + "icon.png", logoUrl = url + "logo.png", imgUrl = url + "image.jpg"
+            });
+        }
     }
 
-    /// <summary>tj.sdk.redsystem.launch: the remote config result (ads on, nothing else).</summary>
+    /// <summary>tj.sdk.redsystem.launch: the remote config result, from the phone's settings.</summary>
     public class RedSystem : JavaSide
     {
         public RedSystem(string className) : base(className) { }
-        public override object Get(string field) => field == "result" ? "{\"ad\":\"on\"}" : null;
+        public override object Get(string field) => field == "result" ? Phone.Settings.Config : null;
     }
 
     /// <summary>com.nearme.game.sdk.GameCenterSDK (OPPO): getInstance gives an object whose jumps are recorded.</summary>

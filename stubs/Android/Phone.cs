@@ -1,9 +1,13 @@
 // Stand-in for the phone's Java SDK: the call log, the registry of the Java classes the game names,
 // and the asynchronous answers. As the real SDK does (UnitySendMessage), answers are queued and
 // delivered on the next UnityEngine.Engine.Tick to CallbackManager.ExternCallback("id|Event|data").
+// The phone's settings (store channel, remote config answer) are read from phone.json in the save folder.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Encodings.Web;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using UnityEngine;
 
 namespace PhoneSdk
@@ -36,9 +40,7 @@ namespace PhoneSdk
             answers.Clear();
             Billing.PayOverride = null;
             Config.Synced = true;
-            Config.Shield = false;
-            Config.Policy = true;
-            AppInfo.Channel = "google";
+            Settings.Reload();
         }
 
         internal static void Record(string className, string member, object[] args)
@@ -90,6 +92,50 @@ namespace PhoneSdk
                 case "com.tjutil.JumpRate": return new Recorder(name);
                 default: throw new Exception("java.lang.ClassNotFoundException: " + name);
             }
+        }
+
+        /// <summary>
+        /// The phone's settings: phone.json in the save folder (Application.persistentDataPath), read again when
+        /// the folder changes. "channel" is the store channel (default "google", a channel with no branch of
+        /// its own in the game); "config" is the remote config answer, the JSON object that
+        /// tj.sdk.redsystem.launch gives as its result (default DefaultConfig: ads on, the online parameters
+        /// that ClgResultPanel starts from).
+        /// </summary>
+        public static class Settings
+        {
+            public const string FileName = "phone.json";
+            public const string DefaultConfig =
+                """{"ad":"on","onlineParam":"[{\"key\":\"StartLevel\",\"value\":\"1\"},{\"key\":\"Interval\",\"value\":\"3\"}]"}""";
+
+            static string loadedFrom;
+            static JsonObject values;
+
+            static JsonObject Values
+            {
+                get
+                {
+                    string path = Path.Combine(Application.persistentDataPath, FileName);
+                    if (loadedFrom != path)
+                    {
+                        loadedFrom = path;
+                        values = File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsObject() : new JsonObject();
+                    }
+                    return values;
+                }
+            }
+
+            public static string Channel => (string)Values["channel"] ?? "google";
+
+            /// <summary>The remote config answer, as the SDK gives it (a JSON text).</summary>
+            public static string Config => Values["config"]?.ToJsonString(AsWritten) ?? DefaultConfig;
+
+            static readonly JsonSerializerOptions AsWritten = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+            /// <summary>A value of the remote config answer ("ad", "policyEnable", ...), or null.</summary>
+            public static string ConfigValue(string key)
+                => JsonNode.Parse(Config)[key] is JsonValue v && v.TryGetValue(out string s) ? s : null;
+
+            internal static void Reload() { loadedFrom = null; }
         }
 
         /// <summary>The "cbi" callback id that a wrapper put in its JSON argument.</summary>
