@@ -109,5 +109,11 @@ public class PlayerRun
         File.WriteAllText(file, prefs.ToString());
     }
 
+    /// <summary>Writes the phone's settings (phone.json: channel, remote config answer) before a start.</summary>
+    public void SetPhone(string json)
+    {
+        File.WriteAllText(Path.Combine(Data, "phone.json"), json);
+    }
+
     public static string PrefsFileName = "playerprefs.json";
 }

@@ -147,6 +147,7 @@ public class RaceTests
         Assert.Contains("ClgResultPanel(Clone)", run.After("look"));
         Assert.Equal(2, run.Number("GameData.challengTimes"));
         Assert.True(run.Number("ChallengDistance") > 0);
+        Assert.DoesNotContain("ArgumentNullException", run.Output); // the online parameters it reads are there
     }
 
     [Theory] // job 36's guards: locked below level 30; no tickets opens the ticket shop

@@ -57,6 +57,22 @@ public class SdkTests
         Assert.Contains("[phone] tj.ADS.ExApi.RemoveBanner", run.After("tap Canvas/Panel/TaskPanel(Clone)/Panel/CloseBtn"));
     }
 
+    [Fact] // job 51, on channel oppo: with a full garage, a car sold just before 190 s leaves the slot the ad box takes
+    public void OppoAdBoxShowsANativeAdAndATapSendsAdNew()
+    {
+        PlayerRun run = Garage(new Dictionary<string, object> { { "GameData.slots", "2,2,2,2,2,2,2,2,2,2,2,2" }, { "GameData.maxCarLevel", 2 } });
+        run.SetPhone("""{"channel":"oppo"}""");
+        run.Play("tap Canvas/QianDao/Panel/Bg/CloseBtn", "wait 185",
+            "drag " + Main + "/SlotPanel/Slot(Clone)[11] " + Main + "/SlotPanel/Trash", "wait 6", "look",
+            "tap " + Main + "/SlotPanel/Slot(Clone)[0]/ADBox");
+        string look = run.After("look");
+        Assert.Matches("Slot\\(Clone\\)\n(.*\n){3} *ADBox  \\[button\\]", look);
+        Assert.Contains("Title  \"Ad 1\"", look);
+        string tap = run.After("tap " + Main + "/SlotPanel/Slot(Clone)[0]/ADBox");
+        Assert.Contains("[phone] tj.sdk.oppo.mobad.Act.ClickNativeCustom native-1", tap);
+        Assert.Contains("[phone] tj.GSA.ExApi.Event {\"id\":\"AD_new\"", tap);
+    }
+
     [Fact] // jobs 54 and 58: boot analytics, and the config sync's answer coming back through the bridge
     public void BootSendsAnalyticsAndTheBridgeDeliversAnswers()
     {
@@ -68,14 +84,28 @@ public class SdkTests
         Assert.Contains(" - Complete - ", run.Output);
     }
 
-    [Fact] // jobs 55 and 56: remote config arrives with ads on; the channel reaches ReYun's install
+    [Fact] // jobs 55 and 56: with no settings file, remote config arrives with ads on; the channel reaches ReYun's install
     public void RemoteConfigTurnsAdsOnAndTheChannelIsReported()
     {
         PlayerRun run = Garage();
         run.Play("wait 1");
-        Assert.Contains("redsystem_OnCallback = {\"ad\":\"on\"}", run.Output);
+        Assert.Contains("redsystem_OnCallback = {\"ad\":\"on\",", run.Output);
         Assert.Contains("[phone] tj.APP.ExApi.Channel", run.Output);
         Assert.Contains("\"channelid\":\"com.example.cargame-google\"", run.Output);
+    }
+
+    [Fact] // job 55: a config answer with ads off hides the auto-compose ad button; its test price is what a purchase sends
+    public void RemoteConfigWithAdsOffAndATestPrice()
+    {
+        PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "GameData.currentLevelID", 8 } });
+        run.SetPhone("""{"config":{"ad":"off","test":"{\"mode\":\"on\",\"price\":\"0.01\"}"}}""");
+        run.Play("look", "tap " + Main + "/Bottom/MultiBtn", "wait 40", "tap Canvas/Panel/MultiResultPanel(Clone)/Panel/FailRoot/ShopBtn",
+            "tap Canvas/Panel/MoneyPanel(Clone)/Panel/Shop/Pay0", "wait 1");
+        string look = run.After("look").Substring(0, run.After("look").IndexOf("> tap"));
+        Assert.Contains("CritBtn", look);
+        Assert.DoesNotContain("AutoComposeBtn", look);
+        Assert.Matches("\\[phone\\] tj.IAP.ExApi.Purchase .*\"name\":\"钻石30\".*\"price\":0.01,", run.Output);
+        Assert.Equal(0, run.Number("GameData.diamondsNum"));
     }
 
     [Fact] // job 57: the promo server is unreachable here: no promo is shown or opened, and the game goes on
