@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using Newtonsoft.Json.Linq;
 
 public class PlayerRun
@@ -84,8 +83,8 @@ public class PlayerRun
     {
         get
         {
-            string file = Directory.GetFiles(Data, "*.json").FirstOrDefault();
-            return file == null ? new JObject() : JObject.Parse(File.ReadAllText(file));
+            string file = Path.Combine(Data, PrefsFileName);
+            return File.Exists(file) ? JObject.Parse(File.ReadAllText(file)) : new JObject();
         }
     }
 
@@ -105,8 +104,7 @@ public class PlayerRun
     {
         JObject prefs = Prefs;
         foreach (KeyValuePair<string, object> pair in values) prefs[pair.Key] = JToken.FromObject(pair.Value);
-        string file = Directory.GetFiles(Data, "*.json").FirstOrDefault() ?? Path.Combine(Data, PrefsFileName);
-        File.WriteAllText(file, prefs.ToString());
+        File.WriteAllText(Path.Combine(Data, PrefsFileName), prefs.ToString());
     }
 
     /// <summary>Writes the phone's settings (phone.json: channel, remote config answer) before a start.</summary>

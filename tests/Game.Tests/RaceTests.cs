@@ -72,13 +72,23 @@ public class RaceTests
         Assert.Contains("Timer  \"3\"", run.After("look"));
     }
 
-    [Fact] // job 31: this build's package is "Normal", so a crash offers no continue and ends the race
-    public void CrashOnNormalPackageGoesStraightToTheFailResult()
+    [Fact] // job 31: a crash offers to continue (the button answers the screen's release); the ad puts the car back
+    public void CrashOffersToContinueAfterAnAd()
+    {
+        PlayerRun run = AtLevel(6);
+        run.Play(Start, "wait 8", "look", "hold", "release", "wait 1");
+        Assert.Contains("ContinueBtn  [button]", run.After("look"));
+        Assert.Contains("tj.ADS.ExApi.ShowReward", run.After("release"));
+        Assert.Contains("继续游戏", run.After("release"));
+        Assert.DoesNotContain("LevelFail", run.Output);
+    }
+
+    [Fact] // job 31: a continue offer left to run out ends the race
+    public void CrashNotContinuedGoesToTheFailResult()
     {
         PlayerRun run = AtLevel(6);
         run.Play(Start, "wait 40", "look");
         string look = run.After("look");
-        Assert.DoesNotContain("ContinueBtn", look);
         Assert.Contains("ResultPanel(Clone)", look);
         Assert.Contains("Fail", look);
         Assert.Contains("LevelFail {\"id\":\"level6\"", run.Output);
@@ -89,7 +99,8 @@ public class RaceTests
     public void HomeAfterAFailReturnsToTheGarage()
     {
         PlayerRun run = AtLevel(3);
-        run.Play(Start, "wait 40", "tap Canvas/Panel/ResultPanel(Clone)/Panel/MainBtn", "wait 1", "look");
+        run.Play(Start, "wait 40", "look", "tap Canvas/Panel/ResultPanel(Clone)/Panel/MainBtn", "wait 1", "look");
+        Assert.DoesNotContain("RewardBtn", run.After("wait 40").Substring(0, run.After("wait 40").IndexOf("> tap")));
         string look = run.After("look");
         Assert.DoesNotContain("ResultPanel(Clone)", look);
         Assert.Contains("StartBtn  [button]", look);

@@ -27,7 +27,8 @@ public class RewardTests
     public void CheckInPaysTodaysDiamonds()
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "QianDao", "1,0,0,0,0,0,0" }, { "QianDaoTime", "2000,1,1" } });
-        run.Play("tap " + Main + "/Bottom/QianDaoBtn", "tap " + CheckIn + "WatchAd", "tap " + CheckIn + "SingleBtn");
+        run.Play("tap " + Main + "/Bottom/QianDaoBtn", "look", "tap " + CheckIn + "SingleBtn");
+        Assert.Contains("WatchAd  [off]", run.After("look"));
         Assert.Equal(30, run.Number("GameData.diamondsNum"));
         Assert.Equal("1,1,0,0,0,0,0", run.Pref("QianDao"));
         Assert.Equal(Today, run.Pref("QianDaoTime"));
@@ -64,9 +65,11 @@ public class RewardTests
     public void LotterySpinForFiveDiamonds()
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "GameData.diamondsNum", "6" } });
-        run.Play("tap " + Main + "/Bottom/LuckyBtn", "tap " + Lottery + "RewardBtn", "wait 8", "look");
+        run.Play("tap " + Main + "/Bottom/LuckyBtn", "tap " + Lottery + "RewardBtn", "wait 8", "look",
+            "tap " + Main + "/PanelParent/LotteryPanel(Clone)/GetReward/Root/GetBtn", "wait 1", "tap " + Lottery + "CloseBtn", "look");
         Assert.Contains("\"id\":\"diaturnz\"", run.Output);
-        Assert.Contains("GetReward", run.After("look"));
+        Assert.Contains("GetReward", run.After("wait 8"));
+        Assert.DoesNotContain("LotteryPanel", run.After("look"));
         Assert.True(run.Number("GameData.diamondsNum") is 1 or 21); // 20 diamonds is one of the prizes
     }
 

@@ -23,7 +23,7 @@ public class SdkTests
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "QianDao", "1,0,0,0,0,0,0" }, { "QianDaoTime", "2000,1,1" } });
         string bg = "tap " + Main + "/PanelParent/Panel/Bg/";
-        run.Play("tap " + Main + "/Bottom/QianDaoBtn", bg + "WatchAd", bg + "WatchAd", bg + "SingleBtn", "wait 1");
+        run.Play("tap " + Main + "/Bottom/QianDaoBtn", bg + "WatchAd", bg + "SingleBtn", "wait 1");
         Assert.Contains("[phone] tj.ADS.ExApi.ShowReward", run.Output);
         Assert.Equal(60, run.Number("GameData.diamondsNum"));
         Assert.Equal("1-0-0", run.Pref("missionData2")); // the "watch 3 ads" task counts it

@@ -101,9 +101,10 @@ public class ShopTests
     public void TheBonusCarIsFreeAfterAnAd()
     {
         PlayerRun run = Garage("GameData.slots", "0,0,0,0", "GameData.maxCarLevel", 8, "GameData.coinNum", "0", "GameData.diamondsNum", "0");
-        TapInShop(run, "Cars/Car6/AdBtn");
+        TapInShop(run, "Cars/Car5/AdBtn");
         Assert.Contains("免费领取成功", run.After("look"));
-        Assert.Contains("6", run.Pref("GameData.slots").Split(','));
+        Assert.Contains("5", run.Pref("GameData.slots").Split(','));
+        Assert.Contains("Diamond", Between(run.After("look"), "Car6", "Car7"));
     }
 
     [Fact]
@@ -225,10 +226,11 @@ public class ShopTests
     const string Money = "Canvas/Panel/MoneyPanel(Clone)/Panel/";
     const string PayShop = "tap Canvas/Panel/MultiResultPanel(Clone)/Panel/FailRoot/ShopBtn";
 
-    [Fact] // job 25
+    [Fact] // job 25: the "+" beside the currencies opens the diamond shop
     public void AnUnpaidDiamondPackDeliversNothing()
     {
-        PlayerRun run = AfterAVersusLoss(PayShop, "tap " + Money + "Shop/Pay1", "wait 1");
+        PlayerRun run = Garage();
+        run.Play("tap " + M + "/Top/AddCurrencyBtn", "tap " + Money + "Shop/Pay1", "wait 1");
         Assert.Contains("[phone] tj.IAP.ExApi.Purchase", run.Output);
         Assert.Contains("\"name\":\"钻石180\"", run.Output);
         Assert.Contains("ShowToast 支付失败", run.Output);
