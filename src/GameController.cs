@@ -272,11 +272,7 @@ public class GameController : MonoBehaviour
     {
         // Held back by an invisible, untappable group, so a panel may still hide it meanwhile.
         string key = "DelayActive" + go.GetInstanceID();
-        CanvasGroup group = go.GetComponent<CanvasGroup>();
-        if (group == null)
-        {
-            group = go.AddComponent<CanvasGroup>();
-        }
+        CanvasGroup group = go.GetOrAddComponent<CanvasGroup>();
         go.SetActive(true);
         group.alpha = 0;
         group.blocksRaycasts = false;

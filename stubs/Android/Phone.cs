@@ -126,14 +126,17 @@ namespace PhoneSdk
 
             public static string Channel => (string)Values["channel"] ?? "google";
 
+            static readonly JsonObject Default = JsonNode.Parse(DefaultConfig).AsObject();
+            static JsonNode Answer => Values["config"] ?? Default;
+
             /// <summary>The remote config answer, as the SDK gives it (a JSON text).</summary>
-            public static string Config => Values["config"]?.ToJsonString(AsWritten) ?? DefaultConfig;
+            public static string Config => Answer.ToJsonString(AsWritten);
 
             static readonly JsonSerializerOptions AsWritten = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
             /// <summary>A value of the remote config answer ("ad", "policyEnable", ...), or null.</summary>
             public static string ConfigValue(string key)
-                => JsonNode.Parse(Config)[key] is JsonValue v && v.TryGetValue(out string s) ? s : null;
+                => Answer[key] is JsonValue v && v.TryGetValue(out string s) ? s : null;
 
             internal static void Reload() { loadedFrom = null; }
         }
