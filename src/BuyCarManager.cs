@@ -37,8 +37,6 @@ public class BuyCarManager : MonoBehaviour
 	{
 		yield return 1;
 		InitActiveItem();
-		if (UIManager.Instance.IsGetPanel(PanelType.MainPanel))
-			((MainPanel)UIManager.Instance.GetPanel(PanelType.MainPanel)).RefreshQuickCar();
     }
 
     /// <summary>
@@ -207,6 +205,8 @@ public class BuyCarManager : MonoBehaviour
 		}else{
 			discount = GetDataByMaxDiscountlevel().value / 100f;
 		}
+		if (UIManager.Instance.IsGetPanel(PanelType.MainPanel))
+			((MainPanel)UIManager.Instance.GetPanel(PanelType.MainPanel)).RefreshQuickCar();
 	}
 
 	/// <summary>

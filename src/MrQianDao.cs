@@ -85,6 +85,7 @@ public class MrQianDao : MonoBehaviour
         // isWatchAD starts as the negation of what AdObjActive returns for the toggle, and
         // WatchAdToggle can change it afterwards.
         isWatchAD = !GameController.Instance.AdObjActive(qiandaoToggle);
+        qiandaoToggle.GetComponent<UnityEngine.UI.Toggle>().isOn = isWatchAD;
         Debug.Log("签到按钮");
         qiandaoBg.localScale = Vector3.one;
         qiandaoPanel.gameObject.SetActive(true);

@@ -1,7 +1,7 @@
 // Stand-in for the phone's Java SDK: the call log, the registry of the Java classes the game names,
 // and the asynchronous answers. As the real SDK does (UnitySendMessage), answers are queued and
 // delivered on the next UnityEngine.Engine.Tick to CallbackManager.ExternCallback("id|Event|data").
-// The phone's settings (store channel, remote config answer) are read from phone.json in the save folder.
+// The phone's settings (store channel, network, remote config answer) are read from phone.json in the save folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -125,6 +125,9 @@ namespace PhoneSdk
             }
 
             public static string Channel => (string)Values["channel"] ?? "google";
+
+            /// <summary>"network": "off" leaves the phone unconnected; otherwise it is on its local network.</summary>
+            public static bool Network => (string)Values["network"] != "off";
 
             static readonly JsonObject Default = JsonNode.Parse(DefaultConfig).AsObject();
             static JsonNode Answer => Values["config"] ?? Default;

@@ -18,7 +18,7 @@ public class SdkTests
         return PlayerRun.Veteran(prefs);
     }
 
-    [Fact] // job 48: with "watch ad" chosen (the toggle shows on but the flag starts off: tap off, on), day 2's 30 doubles
+    [Fact] // job 48: with "watch ad" turned on (the toggle starts off), day 2's 30 doubles
     public void RewardedAdPaysTheDoubledCheckIn()
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "QianDao", "1,0,0,0,0,0,0" }, { "QianDaoTime", "2000,1,1" } });
@@ -46,6 +46,16 @@ public class SdkTests
         run.Play("tap " + Main + "/Bottom/StartBtn", "wait 40");
         Assert.Contains(reason, run.Output);
         Assert.DoesNotContain("tj.ADS.ExApi.ShowNormal", run.Output);
+    }
+
+    [Fact] // job 49's remote pacing: the online parameter InsertAbt (a JSON text) moves the start to level 3, every result
+    public void RemotePacingFromTheOnlineParameters()
+    {
+        PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "GameData.currentLevelID", 3 } });
+        run.SetPhone("""{"config":{"ad":"on","onlineParam":"[{\"key\":\"InsertAbt\",\"value\":\"{\\\"cdSeconds\\\":\\\"0\\\",\\\"percent\\\":\\\"100\\\",\\\"maxTimes\\\":\\\"99\\\",\\\"startLevel\\\":\\\"3\\\",\\\"interval\\\":\\\"1\\\"}\"}]"}}""");
+        run.Play("tap " + Main + "/Bottom/StartBtn", "wait 40");
+        Assert.Contains("startLevel:3", run.Output);
+        Assert.Contains("[phone] tj.ADS.ExApi.ShowNormal", run.After("wait 40"));
     }
 
     [Fact] // job 50

@@ -26,7 +26,11 @@ namespace UnityEngine
         public static string persistentDataPath { get { return persistent; } }
         public static string version { get { return "1.0"; } }
         public static string identifier { get { return "com.example.cargame"; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+        // The phone's network setting (phone.json "network"); web requests still fail offline.
+        public static NetworkReachability internetReachability
+        {
+            get { return PhoneSdk.Phone.Settings.Network ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
+        }
 
         /// <summary>Every URL the game asked to open, in order.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
