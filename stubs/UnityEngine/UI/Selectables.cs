@@ -51,9 +51,8 @@ namespace UnityEngine.UI
             set
             {
                 if (m_IsOn == value || (!value && m_Group != null)) return;
-                m_IsOn = value;
                 if (m_Group != null) m_Group.NotifyToggleOn(this);
-                onValueChanged.Invoke(value);
+                Set(value);
             }
         }
 
