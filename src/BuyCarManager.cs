@@ -150,7 +150,7 @@ public class BuyCarManager : MonoBehaviour
 	public int GetFreeCarID()
     {
         FreeCarsData carData = Table<FreeCarsData>.Find(GameData.Instance.maxCarLevel);
-        if(Random.Range(0, carData.random_weight_01 + carData.random_weight_02) <= carData.random_weight_01)
+        if(Random.Range(0, carData.random_weight_01 + carData.random_weight_02) < carData.random_weight_01)
         {
             return carData.random_level_01;
         }else{
@@ -164,7 +164,7 @@ public class BuyCarManager : MonoBehaviour
 	public int GetADCarID()
     {
         ADCarsData carData = Table<ADCarsData>.Find(GameData.Instance.maxCarLevel);
-        if (Random.Range(0, carData.random_weight_01 + carData.random_weight_02) <= carData.random_weight_01)
+        if (Random.Range(0, carData.random_weight_01 + carData.random_weight_02) < carData.random_weight_01)
         {
             return carData.random_level_01;
         }

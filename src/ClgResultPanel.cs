@@ -127,6 +127,7 @@ public class ClgResultPanel : BasePanel
     {
         OnEnter();
         rewardDiamondNum = 0;
+        rewardCoinNum = 0;
 
         // The diamond reward comes from the road table row for the current level; with no row it
         // stays 0.

@@ -60,6 +60,11 @@ public class CurrencyEffect : MonoBehaviour
         {
             count = 10;
         }
+        // Too few coins for one to fly: the label is set at once.
+        if (count == 0)
+        {
+            SyncCoin();
+        }
 
         //防止加完总数，动画还没播完
         int tempCount = 0;

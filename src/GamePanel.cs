@@ -232,7 +232,7 @@ public class GamePanel : BasePanel {
         isContinueTimer = true;
         isContinue = false;
         continuePanel.SetActive(true);
-        StartCoroutine(ContinueTimer());
+        StartCoroutine("ContinueTimer");
     }
 
     IEnumerator ContinueTimer()
@@ -271,7 +271,7 @@ public class GamePanel : BasePanel {
             videoIcon.SetActive(false);
             PlayerPrefs.SetInt("FuHuoPackage", PlayerPrefs.GetInt("FuHuoPackage") - 1);
             TipManager.ins.ShowText("免费复活成功!");
-            StopCoroutine(ContinueTimer());
+            StopCoroutine("ContinueTimer");
             isContinue = true;
             if (GameContrl.gameModel == GameModel.normal)
             {
@@ -291,7 +291,7 @@ public class GamePanel : BasePanel {
             MrAdManager.Instance.ShowIncent(() =>
             {
                 videoIcon.SetActive(true);
-            StopCoroutine(ContinueTimer());
+            StopCoroutine("ContinueTimer");
                 isContinue = true;
                 if (GameContrl.gameModel == GameModel.normal)
                 {

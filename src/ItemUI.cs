@@ -132,6 +132,7 @@ public class ItemUI : MonoBehaviour
     /// </summary>
     private void ShowOutputCoin(float time)
     {
+        outputcoin_recttrans.DOKill();
         outputcoin_recttrans.localPosition = Vector3.zero;
         outputcoin_text.enabled = true;
         decimal valueUI = item.OutputGold_second * (decimal)(time * Mathf.Max(1, BuyCarManager.Instance.coinSpeed));

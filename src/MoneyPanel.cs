@@ -72,6 +72,7 @@ public class MoneyPanel : BasePanel
         CG.DOKill();
         CG.alpha = 0.0f;
         CG.DOFade(1, 0.2f).SetUpdate(true).SetEase(Ease.Linear);
+        panelRoot.DOKill();
         panelRoot.DOScale(Vector3.one, 0.2f).SetUpdate(true).SetEase(Ease.OutBack);
 
         Closing = false;

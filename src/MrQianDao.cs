@@ -28,7 +28,8 @@ public class MrQianDao : MonoBehaviour
     /// </summary>
     private string qiandaoTimeStr;
     /// <summary>
-    /// Set at load to one past the last claimed flag, giving a value from 0 to 6.
+    /// Set at load to one past the last claimed flag, giving a value from 0 to 6, and advanced by
+    /// each claim.
     /// </summary>
     private int qiandaoIndex;
     /// <summary>
@@ -290,7 +291,7 @@ public class MrQianDao : MonoBehaviour
         switch (id)
         {
             case 0:
-                return 99998989;
+                return 20;
             case 1: return 30;
             case 2: return 40;
             case 3: return 50;
@@ -340,6 +341,8 @@ public class MrQianDao : MonoBehaviour
         PlayerPrefs.SetString("QianDaoTime", qiandaoTimeStr);
         // Writes the data to disk immediately instead of waiting for the application to quit.
         PlayerPrefs.Save();
+        // The claimed day was qiandaoIndex, so the next claim is the day after it.
+        qiandaoIndex++;
     }
 
     private void QianDaoInit()

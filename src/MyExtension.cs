@@ -111,9 +111,10 @@ public static class MyExtension
         return resultList;
     }
 
+    static readonly System.Random ser = new System.Random();
+
     public static bool GetBool(float value = 0.5f)
     {
-        var ser = new System.Random();
         return ser.GetBool(value);
     }
 

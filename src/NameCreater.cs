@@ -30,8 +30,10 @@ public class NameCreater:MonoBehaviour {
     public static string GetPlayerName() {
         // Falls back to the default literal when the key has never been set.
         var loca = PlayerPrefs.GetString("PlayerName","高手请改名");
-        if(string.IsNullOrEmpty(loca))
-            PlayerPrefs.SetString("PlayerName","高手请改名");
+        if(string.IsNullOrEmpty(loca)) {
+            loca = "高手请改名";
+            PlayerPrefs.SetString("PlayerName",loca);
+        }
 
         return loca;
     }

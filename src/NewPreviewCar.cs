@@ -22,7 +22,7 @@ public class NewPreviewCar : MonoBehaviour {
         {
             GameObject.Destroy(showingCar);
         }
-        showingCar = LoadCarItem(carItem);
+        showingCar = GameObject.Instantiate(LoadCarItem(carItem));
         showingCar.transform.AttachTo(transform, true);
     }
 

@@ -73,10 +73,7 @@ public class RotateSelfPro : MonoBehaviour
             {
                 sequence.Kill();
             }
-            else
-            {
-                sequence = DOTween.Sequence();
-            }
+            sequence = DOTween.Sequence();
             
             sequence.Append(zhizhen.DORotate(new Vector3(0,0,-15), 0.2f));
             sequence.Append(zhizhen.DORotate(new Vector3(0, 0, 0), 0.2f));

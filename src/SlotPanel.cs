@@ -185,6 +185,7 @@ public class SlotPanel : MonoBehaviour
                 if (autoComposeTimer <= 0f)
                 {
                     CloseAutoCompose();
+                    return;
                 }
                 FindTwoSameCarItem();
             }

@@ -168,7 +168,7 @@ public class SoundControl : MonoBehaviour
 
     void Update()
     {
-        for (int i = 0; i < audioSources.Count; i++)
+        for (int i = audioSources.Count - 1; i >= 0; i--)
         {
             needToDestroy = audioSources[i];
 

@@ -43,6 +43,7 @@ public class TryCarPanel : BasePanel
         {
             GameData.Instance.diamondsNum -= 5;
             OnExit();
+            GameContrl.UpdataCarPreView(tryCar, true);
             GameContrl.normalTryTimes = 4;
             GameContrl.normalFailTimes = 0;
             GameController.EventDispatcher.DispatchEvent("event_updatecoin", GameData.Instance.coinNum);

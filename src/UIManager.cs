@@ -69,7 +69,7 @@ public class UIManager
                 instpanel.transform.SetParent(CanvasTransform,false);
             }
             panelobj =  instpanel.GetComponent<BasePanel>();
-            panelDic.Add(paneltype, panelobj);
+            panelDic[paneltype] = panelobj;
             return panelobj;
         }
         else

@@ -156,10 +156,12 @@ public class UpgradeCarPanel : BasePanel
             HidePanel();
         }
 
-        // The arrow starts only after the scale-in; with loops of -1 it moves start to end and
-        // fades white to clear every 0.5 s, over and over.
+        // The arrow starts only after the scale-in, replacing the previous open's loops; with loops
+        // of -1 it moves start to end and fades white to clear every 0.5 s, over and over.
         panelRoot.DOScale(Vector3.one, 0.2f).SetEase(Ease.OutBack).SetUpdate(true).OnComplete(() =>
         {
+            arrorImage.transform.DOKill();
+            arrorImage.DOKill();
             arrorImage.transform.position = imageStart.position;
             arrorImage.transform.DOMove(imageEnd.position, 0.5f).SetLoops(-1);
             arrorImage.color = Color.white;

@@ -23,14 +23,16 @@ public class RewardTests
         return PlayerRun.Veteran(prefs);
     }
 
-    [Fact] // job 38: day 2 of the week pays 30 diamonds, without the ad
-    public void CheckInPaysTodaysDiamonds()
+    [Theory] // job 38: day 1 of the week pays 20 diamonds, day 2 pays 30, without the ad
+    [InlineData("0,0,0,0,0,0,0", 20, "1,0,0,0,0,0,0")]
+    [InlineData("1,0,0,0,0,0,0", 30, "1,1,0,0,0,0,0")]
+    public void CheckInPaysTodaysDiamonds(string claimed, int diamonds, string after)
     {
-        PlayerRun run = Garage(new Dictionary<string, object> { { "QianDao", "1,0,0,0,0,0,0" }, { "QianDaoTime", "2000,1,1" } });
+        PlayerRun run = Garage(new Dictionary<string, object> { { "QianDao", claimed }, { "QianDaoTime", "2000,1,1" } });
         run.Play("tap " + Main + "/Bottom/QianDaoBtn", "look", "tap " + CheckIn + "SingleBtn");
         Assert.Contains("WatchAd  [off]", run.After("look"));
-        Assert.Equal(30, run.Number("GameData.diamondsNum"));
-        Assert.Equal("1,1,0,0,0,0,0", run.Pref("QianDao"));
+        Assert.Equal(diamonds, run.Number("GameData.diamondsNum"));
+        Assert.Equal(after, run.Pref("QianDao"));
         Assert.Equal(Today, run.Pref("QianDaoTime"));
         Assert.Contains("\"id\":\"sign\"", run.Output);
     }

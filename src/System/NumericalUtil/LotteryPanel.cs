@@ -197,12 +197,12 @@ namespace System.NumericalUtil
         public void getrewardOnEnter()
         {
             getrewardPanel.SetActive(true);
-            DescpanelRoot.localScale = Vector3.zero;
+            getrewardpanelRoot.localScale = Vector3.zero;
             getrewardCG = getrewardPanel.GetOrAddComponent<CanvasGroup>();
             getrewardCG.DOKill();
             getrewardCG.alpha = 0;
             getrewardCG.DOFade(1, 0.2f).SetUpdate(true).SetEase(Ease.Linear);
-            DescpanelRoot.DOScale(Vector3.one, 0.2f).SetUpdate(true).SetEase(Ease.OutBack);
+            getrewardpanelRoot.DOScale(Vector3.one, 0.2f).SetUpdate(true).SetEase(Ease.OutBack);
             getrewardClosing = false;
             for (int i = 0; i < rewards.Length; i++)
             {
@@ -223,7 +223,7 @@ namespace System.NumericalUtil
             getrewardClosing = true;
             getrewardCG.DOKill();
             getrewardCG.DOFade(0, 0.2f).SetUpdate(true).SetEase(Ease.InBack);
-            DescpanelRoot.DOScale(Vector3.zero, 0.2f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() =>
+            getrewardpanelRoot.DOScale(Vector3.zero, 0.2f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() =>
             {
                 getrewardPanel.SetActive(false);
                 getrewardClosing = false;
