@@ -200,7 +200,7 @@ public class CarChallengeControl : MonoBehaviour {
                 UpdateWeather(0, true);
                 break;
             case WeatherType.night:
-                SetLightState(false);
+                dirLight.DOColor(Color.black, 1).OnComplete(() => SetLightNoTweener(true));
                 UpdateWeather(0, true);
                 break;
             case WeatherType.rain:

@@ -574,8 +574,9 @@ public class CarController : MonoBehaviour
     {
         float cos = (float)System.Math.Cos(rad);
         float sin = (float)System.Math.Sin(rad);
+        float z = dir.z;
         dir.z = dir.z * cos -  dir.x * sin;
-        dir.x = dir.z * sin + dir.x * cos;
+        dir.x = z * sin + dir.x * cos;
         return dir;
     }
 

@@ -93,6 +93,7 @@ public class CarControllerAI : MonoBehaviour
     List<GameObject> needToDestoryTrailRenderers = new List<GameObject>();
     private float cornerX;//拐点
     private float cornerZ;
+    private int driftCornerIndex = -1;//拐点所属的路口
     #endregion
     Tweener reduceSpeed;
     Vector3 tempRoadFaceRot;
@@ -499,7 +500,12 @@ public class CarControllerAI : MonoBehaviour
                     }
                     else
                     {
-                        if (transform.position.x > CalDriftAI(0))
+                        if (driftCornerIndex != roadCornerIndex)
+                        {
+                            driftCornerIndex = roadCornerIndex;
+                            cornerX = CalDriftAI(0);
+                        }
+                        if (transform.position.x > cornerX)
                         {
                             roadCornerIndex++;
                             if (roadCornerIndex <= roadCornerList.Count - 1)
@@ -531,7 +537,12 @@ public class CarControllerAI : MonoBehaviour
                     }
                     else
                     {
-                        if (transform.position.z < CalDriftAI(1))
+                        if (driftCornerIndex != roadCornerIndex)
+                        {
+                            driftCornerIndex = roadCornerIndex;
+                            cornerZ = CalDriftAI(1);
+                        }
+                        if (transform.position.z < cornerZ)
                         {
                             roadCornerIndex++;
                             if (roadCornerIndex <= roadCornerList.Count - 1)
@@ -678,8 +689,9 @@ public class CarControllerAI : MonoBehaviour
     {
         float cos = (float)Math.Cos(rad);
         float sin = (float)Math.Sin(rad);
+        float z = dir.z;
         dir.z = dir.z * cos - dir.x * sin;
-        dir.x = dir.z * sin + dir.x * cos;
+        dir.x = z * sin + dir.x * cos;
         return dir;
     }
 

@@ -129,7 +129,7 @@ public class EndLessMapCreater : MonoBehaviour
         if (needremove != null)
         {
             needremove.DestroyRoads();
-            mapRoot.Remove(_needremove);
+            mapRoot.Remove(needremove);
         }
         needremove = _needremove;
         CreatNext();

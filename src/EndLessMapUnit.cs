@@ -105,7 +105,7 @@ public class EndLessMapUnit : MonoBehaviour
                 m_gridGroup[m_gridGroup.Count - 1].InitGrids();
                 if (m_gridGroup[m_gridGroup.Count - 1].m_grids.Count > 0 && m_gridGroup[m_gridGroup.Count - 1].m_grids[m_gridGroup[m_gridGroup.Count - 1].m_grids.Count - 1].dir == 1)
                 {
-                    clist.Add(i);
+                    clist.Add(i + 1);
                 }
             }
         }

@@ -177,6 +177,7 @@ public class MapCreater : MonoBehaviour {
         car.bgIndex = Random.Range(1, 6);
         car.GameReady(GameModel.normal);
         car.continueTimes = 2;
+        car.originPos = car.transform.position;
         //车子的终点角度
         Vector3 endPos = roadObjs[roadObjs.Count - 1].transform.position;
         Vector3 endFinshPos = endPos + new Vector3(0, 0, -roadObjs[roadObjs.Count - 1].transform.localScale.z * 12 * 0.5f);
@@ -362,7 +363,7 @@ public class MapCreater : MonoBehaviour {
     public void ContinueGame() {
         car = carRoot.GetComponent<CarController>();
         float minDis = float.MaxValue;
-        int minIndex = 0;
+        int minIndex = -1;
         for (int i = 0; i < safePoints.Count; i++) {
             float num = Vector3.SqrMagnitude(safePoints[i] - car.lastLeavePos);
             if (num < minDis) {
@@ -374,13 +375,13 @@ public class MapCreater : MonoBehaviour {
                 }
             }
         }
-        if (minIndex == 0) {
+        if (minIndex == -1) {
             car.continuePos = car.originPos;
         } else {
             car.continuePos = safePoints[minIndex];
         }
         carRoot.SetActive(true);
-        carRoot.transform.position = safePoints[minIndex];
+        carRoot.transform.position = car.continuePos;
         carCam.Init();
         car.ContinueGame();
         if (normalModelWeatherType==1) {
@@ -394,7 +395,7 @@ public class MapCreater : MonoBehaviour {
     public void MultiContinueGame() {
         car = carRoot.GetComponent<CarController>();
         float minDis = float.MaxValue;
-        int minIndex = 0;
+        int minIndex = -1;
         for (int i = 0; i < safePoints.Count; i++) {
             float num = Vector3.SqrMagnitude(safePoints[i] - car.lastLeavePos);
             if (num < minDis) {
@@ -406,7 +407,7 @@ public class MapCreater : MonoBehaviour {
                 }
             }
         }
-        if (minIndex == 0) {
+        if (minIndex == -1) {
             car.continuePos = car.originPos;
             carRoot.transform.position = car.originPos;   
         } else {
@@ -459,7 +460,7 @@ public class MapCreater : MonoBehaviour {
 
     public void MultiAIContinue(CarControllerAI aiCar) {
         float minDis = float.MaxValue;
-        int minIndex = 0;
+        int minIndex = -1;
         for (int i = 0; i < safePoints.Count; i++) {
             float num = Vector3.SqrMagnitude(safePoints[i] - aiCar.lastLeavePos);
             if (num < minDis) {
@@ -471,7 +472,7 @@ public class MapCreater : MonoBehaviour {
                 }
             }
         }
-        if (minIndex == 0) {
+        if (minIndex == -1) {
             aiCar.continuePos = aiCar.originPos;
             aiCar.transform.position = aiCar.originPos;
         } else {

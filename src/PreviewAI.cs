@@ -436,8 +436,9 @@ public class PreviewAI : MonoBehaviour
     {
         float cos = (float)Math.Cos(rad);
         float sin = (float)Math.Sin(rad);
+        float z = dir.z;
         dir.z = dir.z * cos - dir.x * sin;
-        dir.x = dir.z * sin + dir.x * cos;
+        dir.x = z * sin + dir.x * cos;
         return dir;
     }
 
