@@ -216,7 +216,7 @@ public class CarController : MonoBehaviour
         carContrl = 0.6f - carItem.ID * 0.006f;
 
         roadData chapterdata = Table<roadData>.Find(gamemodel == GameModel.normal ? GameData.Instance.currentLevelID : GameData.Instance.currentMultLevelID);
-        Debug.Log(GameData.Instance.currentLevelID + "++++" +chapterdata.speedmax);
+        Debug.Log(GameData.Instance.currentLevelID + "++++" +chapterdata?.speedmax);
 
         if (chapterdata != null)
         {
@@ -313,7 +313,7 @@ public class CarController : MonoBehaviour
         Debug.Log("控制性--------：" + SlotManager.Instance.GetCarItemById(carItem.ID).driftcontrol);
         rotateSpeed = carItem.ID * 1.6f + 80;
         carContrl = 0.6f - (carItem.ID * 0.006f);
-        Debug.Log(roaddata.speedmax);
+        Debug.Log(roaddata?.speedmax);
 
         if (roaddata != null)
         {
@@ -1462,7 +1462,7 @@ public class CarController : MonoBehaviour
         {
             carBox.DOKill();
         }
-        carBox.DOKill();
+        carFBXRoot.DOKill();
         if (!isShaking)
         {
             carBox.DOLocalMove(new Vector3(0, 0, 0), 0.5f);

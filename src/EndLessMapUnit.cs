@@ -201,6 +201,10 @@ public class EndLessMapUnit : MonoBehaviour
         {
             Destroy(needDescoins);
         }
+        if (material != null)
+        {
+            Destroy(material);
+        }
         Destroy(gameObject);
     }
     bool hasDes = false;
@@ -396,7 +400,7 @@ public class EndLessMapUnit : MonoBehaviour
         {
             if (meshFilters[i].GetComponent<EndPoint>())
                 continue;//不加入合并
-            if (meshFilters[i].mesh.name.Contains("Combined"))
+            if (meshFilters[i].sharedMesh == null || meshFilters[i].sharedMesh.name.Contains("Combined"))
                 continue;//不加入合并
             var filter = meshFilters[i];
             var renderer = meshFilters[i].GetComponent<MeshRenderer>();

@@ -887,7 +887,7 @@ public class MapCreater : MonoBehaviour {
             if (meshFilters[i].GetComponent<EndPoint>()) {
                 continue;
             }
-            if (meshFilters[i].mesh.name.Contains("Combined")) {
+            if (meshFilters[i].sharedMesh == null || meshFilters[i].sharedMesh.name.Contains("Combined")) {
                 continue;
             }
 			MeshFilter f = meshFilters[i];

@@ -75,7 +75,7 @@ namespace Cinemachine.Utility
                 Vector3 cameraPlaneNormalDir = Vector3.forward.ProjectOntoPlane(localUp);
                 if (cameraPlaneNormalDir.AlmostZero())
                 {
-                    if (Vector3.Dot(cameraPlaneNormalDir, localUp) > 0)
+                    if (Vector3.Dot(Vector3.forward, localUp) > 0)
                         cameraPlaneNormalDir = Vector3.down.ProjectOntoPlane(localUp);
                     else
                         cameraPlaneNormalDir = Vector3.up.ProjectOntoPlane(localUp);
