@@ -216,7 +216,7 @@ public class CarController : MonoBehaviour
         carContrl = 0.6f - carItem.ID * 0.006f;
 
         roadData chapterdata = Table<roadData>.Find(gamemodel == GameModel.normal ? GameData.Instance.currentLevelID : GameData.Instance.currentMultLevelID);
-        Debug.Log(GameData.Instance.currentLevelID + "++++" +chapterdata.speedmax);
+        Debug.Log(GameData.Instance.currentLevelID + "++++" +chapterdata?.speedmax);
 
         if (chapterdata != null)
         {
@@ -313,7 +313,7 @@ public class CarController : MonoBehaviour
         Debug.Log("控制性--------：" + SlotManager.Instance.GetCarItemById(carItem.ID).driftcontrol);
         rotateSpeed = carItem.ID * 1.6f + 80;
         carContrl = 0.6f - (carItem.ID * 0.006f);
-        Debug.Log(roaddata.speedmax);
+        Debug.Log(roaddata?.speedmax);
 
         if (roaddata != null)
         {
@@ -574,8 +574,9 @@ public class CarController : MonoBehaviour
     {
         float cos = (float)System.Math.Cos(rad);
         float sin = (float)System.Math.Sin(rad);
+        float z = dir.z;
         dir.z = dir.z * cos -  dir.x * sin;
-        dir.x = dir.z * sin + dir.x * cos;
+        dir.x = z * sin + dir.x * cos;
         return dir;
     }
 
@@ -1461,7 +1462,7 @@ public class CarController : MonoBehaviour
         {
             carBox.DOKill();
         }
-        carBox.DOKill();
+        carFBXRoot.DOKill();
         if (!isShaking)
         {
             carBox.DOLocalMove(new Vector3(0, 0, 0), 0.5f);

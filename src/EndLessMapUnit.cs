@@ -105,7 +105,7 @@ public class EndLessMapUnit : MonoBehaviour
                 m_gridGroup[m_gridGroup.Count - 1].InitGrids();
                 if (m_gridGroup[m_gridGroup.Count - 1].m_grids.Count > 0 && m_gridGroup[m_gridGroup.Count - 1].m_grids[m_gridGroup[m_gridGroup.Count - 1].m_grids.Count - 1].dir == 1)
                 {
-                    clist.Add(i);
+                    clist.Add(i + 1);
                 }
             }
         }
@@ -200,6 +200,10 @@ public class EndLessMapUnit : MonoBehaviour
         if (needDescoins != null)
         {
             Destroy(needDescoins);
+        }
+        if (material != null)
+        {
+            Destroy(material);
         }
         Destroy(gameObject);
     }
@@ -396,7 +400,7 @@ public class EndLessMapUnit : MonoBehaviour
         {
             if (meshFilters[i].GetComponent<EndPoint>())
                 continue;//不加入合并
-            if (meshFilters[i].mesh.name.Contains("Combined"))
+            if (meshFilters[i].sharedMesh == null || meshFilters[i].sharedMesh.name.Contains("Combined"))
                 continue;//不加入合并
             var filter = meshFilters[i];
             var renderer = meshFilters[i].GetComponent<MeshRenderer>();
