@@ -39,7 +39,7 @@ public class PromoData
     public static void LoadList(string style = null, Action<List<PromoData>> callback = null)
     {
         if (callback != null)
-            callbackList.Add(callback);
+            callbackList.Add(all => callback(all.FindAll(item => style == null || item.promoStyle == null || !item.promoStyle.ContainsKey(style) || item.promoStyle[style])));
 
         Action<string> getList = json =>
         {
@@ -51,10 +51,7 @@ public class PromoData
                 {
                     foreach (var item in raw)
                     {
-                        if (style == null || item.promoStyle == null || !item.promoStyle.ContainsKey(style) || item.promoStyle[style])
-                        {
-                            list.Add(item);
-                        }
+                        list.Add(item);
                     }
                 }
                 foreach (var item in callbackList)
@@ -63,8 +60,9 @@ public class PromoData
                     {
                         item(list);
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        Debug.LogException(e);
                     }
                 }
                 callbackList.Clear();
@@ -228,9 +226,9 @@ public class PromoData
         switch (Application.platform)
         {
             case RuntimePlatform.Android:
-                var unity = new AndroidJavaClass("tj.tools.App");
-                unity.CallStatic("StartUri", string.Format(channelRule, appPackageName),
-                    channelPackageName);
+                using (var unity = new AndroidJavaClass("tj.tools.App"))
+                    unity.CallStatic("StartUri", string.Format(channelRule, appPackageName),
+                        channelPackageName);
                 ReportOpen();
                 break;
             case RuntimePlatform.IPhonePlayer:

@@ -128,13 +128,13 @@ public class TJReYunAPI : MonoBehaviour
         // appear in the serialized JSON.
         body["context"] = context;
         body["who"] = who;
-        context["currencyAmount"] = string.Empty;
-        context["currencytype"] = string.Empty;
-        context["iapamount"] = string.Empty;
-        context["iapname"] = string.Empty;
-        context["paymenttype"] = string.Empty;
-        context["transactionid"] = string.Empty;
-        context["virtualcoinamount"] = string.Empty;
+        context["currencyAmount"] = currencyAmount;
+        context["currencytype"] = currencytype;
+        context["iapamount"] = iapamount;
+        context["iapname"] = iapname;
+        context["paymenttype"] = paymenttype;
+        context["transactionid"] = transactionid;
+        context["virtualcoinamount"] = virtualcoinamount;
         Send("payment", body);
     }
 

@@ -118,12 +118,13 @@ public class SdkTests
         Assert.Equal(0, run.Number("GameData.diamondsNum"));
     }
 
-    [Fact] // job 57: the promo server is unreachable here: no promo is shown or opened, and the game goes on
+    [Fact] // job 57: the promo server is unreachable here: no promo is shown or opened, no error is thrown, and the game goes on
     public void UnreachablePromoServerShowsNoPromo()
     {
         PlayerRun run = Garage();
         run.Play("wait 3", "tap " + Main + "/Bottom/ShopBtn", "look");
         Assert.Contains("Cannot connect to destination host", run.Output);
+        Assert.DoesNotContain("NullReferenceException", run.Output);
         Assert.DoesNotContain("Promo", run.After("look"));
         Assert.DoesNotContain("LoadUrl", run.Output);
         Assert.Contains("ShopPanel(Clone)", run.After("look"));

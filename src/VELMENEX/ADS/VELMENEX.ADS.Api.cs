@@ -85,8 +85,8 @@ namespace VELMENEX.ADS
             {
                 case UnityEngine.RuntimePlatform.Android:
                     {
-                        var cls = new AndroidJavaClass("tj.ADS.ExApi");
-                        return cls.CallStatic<bool>("NormalReady", Param2Json(param));
+                        using (var cls = new AndroidJavaClass("tj.ADS.ExApi"))
+                            return cls.CallStatic<bool>("NormalReady", Param2Json(param));
                     }
                 case UnityEngine.RuntimePlatform.IPhonePlayer:
                     {
@@ -133,8 +133,8 @@ namespace VELMENEX.ADS
             {
                 case UnityEngine.RuntimePlatform.Android:
                     {
-                        var cls = new AndroidJavaClass("tj.ADS.ExApi");
-                        return cls.CallStatic<bool>("RewardReady", Param2Json(param));
+                        using (var cls = new AndroidJavaClass("tj.ADS.ExApi"))
+                            return cls.CallStatic<bool>("RewardReady", Param2Json(param));
                     }
                 case UnityEngine.RuntimePlatform.IPhonePlayer:
                     {
@@ -184,6 +184,10 @@ namespace VELMENEX.ADS
                         {
                             var cls = new UnityEngine.AndroidJavaClass("tj.ADS.ExApi");
                             return cls.CallStatic<bool>("Exist");
+                        }
+                    case UnityEngine.RuntimePlatform.IPhonePlayer:
+                        {
+                            return true;
                         }
                 }
                 return UnityEngine.Random.Range(0, 2) > 0;

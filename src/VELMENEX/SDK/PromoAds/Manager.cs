@@ -26,8 +26,8 @@ namespace VELMENEX.SDK.PromoAds
 
         public const string version = "1.0.3";
 
-        static string iconURL { get { return string.Format("http://console.belvinia.example:8089/api/promo/icon?os={0}&version={1}&deviceId={2}", os, version, deviceId); } }
-        static string intersURL { get { return string.Format("http://console.belvinia.example:8089/api/promo/inters?os={0}&version={1}&deviceId={2}", os, version, deviceId); } }
+        static string iconURL { get { return string.Format("https://console.belvinia.example:8089/api/promo/icon?os={0}&version={1}&deviceId={2}", os, version, deviceId); } }
+        static string intersURL { get { return string.Format("https://console.belvinia.example:8089/api/promo/inters?os={0}&version={1}&deviceId={2}", os, version, deviceId); } }
 
         static string os
         {
@@ -52,7 +52,7 @@ namespace VELMENEX.SDK.PromoAds
             UnityWebRequestHelper.Get(url, res =>
             {
                 var dPromos = JsonConvert.DeserializeObject<List<D_promo>>(res.downloadHandler.text);
-                foreach (var item in dPromos)
+                foreach (var item in dPromos ?? new List<D_promo>())
                 {
                     ilist.Add(item);
                 }
@@ -74,7 +74,8 @@ namespace VELMENEX.SDK.PromoAds
             {
                 LoadPromo(url, ilist, () =>
                 {
-                    GetPromo(url, ilist, action);
+                    if (ilist.Count > 0)
+                        GetPromo(url, ilist, action);
                 });
             }
         }
