@@ -90,9 +90,9 @@ public class InsertAbtControl : MonoBehaviour {
 
     public void Start()
     {
-        if (System.DateTime.Now.Day != PlayerPrefs.GetInt("NewDay", 0))
+        if ((int)(System.DateTime.Now.Date.Ticks / System.TimeSpan.TicksPerDay) != PlayerPrefs.GetInt("NewDay", 0))
         {
-            PlayerPrefs.SetInt("NewDay", System.DateTime.Now.Day);
+            PlayerPrefs.SetInt("NewDay", (int)(System.DateTime.Now.Date.Ticks / System.TimeSpan.TicksPerDay));
             PlayerPrefs.SetInt("InsertAbtcount", 0);
         }
 

@@ -657,8 +657,9 @@ public class MainPanel : BasePanel
 
     public void MoreExcitBtnClick()
     {
-        AndroidJavaClass JPClass = new AndroidJavaClass("com.nearme.game.sdk.GameCenterSDK");
-        JPClass.CallStatic<AndroidJavaObject>("getInstance").Call("jumpLeisureSubject");
+        using (AndroidJavaClass JPClass = new AndroidJavaClass("com.nearme.game.sdk.GameCenterSDK"))
+        using (AndroidJavaObject JPObject = JPClass.CallStatic<AndroidJavaObject>("getInstance"))
+            JPObject.Call("jumpLeisureSubject");
     }
     
     public void FastBuyBtnClick()

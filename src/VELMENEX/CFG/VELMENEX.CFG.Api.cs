@@ -26,13 +26,14 @@ namespace VELMENEX.CFG
             if (action != null)
                 waitList.Add(action);
             if (_synced) {
-                foreach (Action a in waitList) {
+                Action[] actions = waitList.ToArray();
+                waitList.Clear();
+                foreach (Action a in actions) {
                     try {
                         a();
                     }
                     catch (Exception e) { Debug.LogException(e); }
                 }
-                waitList.Clear();
             }
         }
 
@@ -44,8 +45,8 @@ namespace VELMENEX.CFG
                 cbi.Set(EventType.Complete, action);
                 Args args = new Args();
                 args.cbi = CallbackManager.Set(cbi);
-                AndroidJavaClass jc = new AndroidJavaClass("tj.CFG.ExApi");
-                jc.CallStatic("WaitSync", JsonUtility.ToJson(args));
+                using (AndroidJavaClass jc = new AndroidJavaClass("tj.CFG.ExApi"))
+                    jc.CallStatic("WaitSync", JsonUtility.ToJson(args));
             } else {
                 _WaitSync(action);
             }
@@ -55,8 +56,8 @@ namespace VELMENEX.CFG
         public static bool synced {
             get {
                 if (Application.platform == RuntimePlatform.Android) {
-                    AndroidJavaClass jc = new AndroidJavaClass("tj.CFG.Api");
-                    return jc.GetStatic<bool>("synced");
+                    using (AndroidJavaClass jc = new AndroidJavaClass("tj.CFG.Api"))
+                        return jc.GetStatic<bool>("synced");
                 }
                 return _synced;
             }
@@ -67,8 +68,8 @@ namespace VELMENEX.CFG
         public static bool shield {
             get {
                 if (Application.platform == RuntimePlatform.Android) {
-                    AndroidJavaClass jc = new AndroidJavaClass("tj.CFG.Api");
-                    return jc.GetStatic<bool>("shield");
+                    using (AndroidJavaClass jc = new AndroidJavaClass("tj.CFG.Api"))
+                        return jc.GetStatic<bool>("shield");
                 }
                 return _shield;
             }
@@ -79,8 +80,8 @@ namespace VELMENEX.CFG
         public static bool policy {
             get {
                 if (Application.platform == RuntimePlatform.Android) {
-                    AndroidJavaClass jc = new AndroidJavaClass("tj.CFG.Api");
-                    return jc.GetStatic<bool>("policy");
+                    using (AndroidJavaClass jc = new AndroidJavaClass("tj.CFG.Api"))
+                        return jc.GetStatic<bool>("policy");
                 }
                 return _policy;
             }

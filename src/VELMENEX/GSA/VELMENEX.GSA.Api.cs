@@ -28,8 +28,8 @@ namespace VELMENEX.GSA
             {
                 case UnityEngine.RuntimePlatform.Android:
                     {
-                        var cls = new AndroidJavaClass("tj.GSA.ExApi");
-                        cls.CallStatic("Event", Param2Json(param));
+                        using (var cls = new AndroidJavaClass("tj.GSA.ExApi"))
+                            cls.CallStatic("Event", Param2Json(param));
                     }
                     break;
                 default:

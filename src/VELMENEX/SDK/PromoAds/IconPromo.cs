@@ -28,10 +28,14 @@ namespace VELMENEX.SDK.PromoAds
                 if (Manager.adReady)
                 {
                     Manager.GetIcon(delegate (Manager.D_promo promo) {
+                        if (this == null)
+                            return;
                         Debug.Log("IconPromo Start");
                         d_promo = promo;
                         gameObject.SetActive(true);
                         FileCache.Get(promo.iconPicUrl, delegate (byte[] bytes) {
+                            if (this == null)
+                                return;
                             string[] typeList = promo.iconPicUrl.Split('.');
                             gifImage.Stop();
                             if (typeList.Length > 0 && typeList[typeList.Length - 1].ToLower() == "gif")

@@ -18,9 +18,13 @@ namespace VELMENEX.SDK.PromoAds
         {
             gameObject.SetActive(false);
             Manager.GetInters(delegate (Manager.D_promo p) {
+                if (this == null)
+                    return;
                 promo = p;
                 gameObject.SetActive(true);
                 FileCache.Get(promo.portraitPicUrl, delegate (byte[] bytes) {
+                    if (this == null)
+                        return;
                     string[] strList = promo.portraitPicUrl.Split('.');
                     if (strList.Length > 0 && strList[strList.Length - 1].ToLower() == "gif")
                     {

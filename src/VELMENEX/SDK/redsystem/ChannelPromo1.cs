@@ -81,6 +81,7 @@ namespace VELMENEX.SDK.redsystem
             {
                 action(null);
             }
+            www.Dispose();
         }
 
         /** 动画激活后 */

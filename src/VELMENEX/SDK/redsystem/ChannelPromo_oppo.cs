@@ -17,9 +17,9 @@ namespace VELMENEX.SDK.redsystem
 
         public void OnClick()
         {
-            AndroidJavaClass ajc = new AndroidJavaClass("com.nearme.game.sdk.GameCenterSDK");
-            var aje = ajc.CallStatic<AndroidJavaObject>("getInstance");
-            aje.Call("jumpGameRecommend", null, null);
+            using (AndroidJavaClass ajc = new AndroidJavaClass("com.nearme.game.sdk.GameCenterSDK"))
+            using (var aje = ajc.CallStatic<AndroidJavaObject>("getInstance"))
+                aje.Call("jumpGameRecommend", null, null);
         }
     }
 }

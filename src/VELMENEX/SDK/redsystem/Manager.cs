@@ -39,8 +39,9 @@ namespace VELMENEX.SDK.redsystem
                                 redsystem_OnCallback(result);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception e)
                         {
+                            Debug.LogException(e);
                         }
                     });
                     break;
