@@ -90,9 +90,10 @@ public class InsertAbtControl : MonoBehaviour {
 
     public void Start()
     {
-        if ((int)(System.DateTime.Now.Date.Ticks / System.TimeSpan.TicksPerDay) != PlayerPrefs.GetInt("NewDay", 0))
+        int today = (int)(System.DateTime.Now.Date.Ticks / System.TimeSpan.TicksPerDay);
+        if (today != PlayerPrefs.GetInt("NewDay", 0))
         {
-            PlayerPrefs.SetInt("NewDay", (int)(System.DateTime.Now.Date.Ticks / System.TimeSpan.TicksPerDay));
+            PlayerPrefs.SetInt("NewDay", today);
             PlayerPrefs.SetInt("InsertAbtcount", 0);
         }
 

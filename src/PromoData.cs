@@ -49,10 +49,7 @@ public class PromoData
                 var raw = Newtonsoft.Json.JsonConvert.DeserializeObject<List<PromoData>>(json);
                 if (raw != null)
                 {
-                    foreach (var item in raw)
-                    {
-                        list.Add(item);
-                    }
+                    list.AddRange(raw);
                 }
                 foreach (var item in callbackList)
                 {
