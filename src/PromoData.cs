@@ -51,19 +51,19 @@ public class PromoData
                 {
                     list.AddRange(raw);
                 }
-                foreach (var item in callbackList)
-                {
-                    try
-                    {
-                        item(list);
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e);
-                    }
-                }
-                callbackList.Clear();
             }
+            foreach (var item in callbackList)
+            {
+                try
+                {
+                    item(list);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+            callbackList.Clear();
         };
 
         if (uwr == null || uwr.downloadHandler.text == null)

@@ -4,6 +4,11 @@ namespace VELMENEX.APP
     {
         public static void Quit()
         {
+            if (UnityEngine.Application.platform != UnityEngine.RuntimePlatform.Android)
+            {
+                UnityEngine.Application.Quit();
+                return;
+            }
             var cls = new UnityEngine.AndroidJavaClass("tj.APP.ExApi");
             cls.CallStatic("Quit");
         }

@@ -47,6 +47,11 @@ namespace UnityEngine
             OpenedUrls.Add(url);
         }
 
+        public static void Quit()
+        {
+            Engine.Quit();
+        }
+
         public static void LoadLevel(int index)
         {
             Engine.DestroyScene();

@@ -52,7 +52,7 @@ namespace VELMENEX.SDK.redsystem
                     {
                         ShowIcon();
                     };
-                    showDic[key] += 1 / float.Parse(t.promoValue);
+                    showDic[key] += 1 / float.Parse(t.promoValue, System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 }
             }

@@ -60,7 +60,7 @@ namespace VELMENEX.SDK.redsystem
                     var key = channelPromoData.id;
                     if (string.IsNullOrEmpty(key))
                         key = channelPromoData.promoPackageName;
-                    showDic[key] += 1 / float.Parse(channelPromoData.promoValue);
+                    showDic[key] += 1 / float.Parse(channelPromoData.promoValue, System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
         }
