@@ -359,9 +359,9 @@ public class GamePanel : BasePanel {
         multiPanelImg.DOFade(0, 0.2f);
         multiPanelPanel.DOScale(0, 0.2f).SetUpdate(true).SetEase(Ease.InBack).OnComplete(() =>
         {
-            int night = PlayerPrefs.GetInt("FailCount", 0);
-            night++;
-            PlayerPrefs.SetInt("FailCount", night);
+            int failCount = PlayerPrefs.GetInt("FailCount", 0);
+            failCount++;
+            PlayerPrefs.SetInt("FailCount", failCount);
             PlayerPrefs.SetInt("SuccessCount", 0);
 
             MrAdManager.LevelFail("level" + GameData.Instance.currentLevelID);
