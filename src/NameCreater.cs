@@ -41,15 +41,15 @@ public class NameCreater:MonoBehaviour {
         PlayerPrefs.SetString("PlayerName",name);
     }
     //获取名字
-    public static List<string> GetName(int count,int randompercent) {
+    public static List<string> GetName(int count,int randomCount) {
         // Removes the player's name from the shared static pool itself, so it stays out of every
         // later call.
         nameList.Remove(GetPlayerName());
         List<string> temp = new List<string>();
         //随机的数量
-        var nameCount = count - randompercent;
+        var nameCount = count - randomCount;
         // Indices are drawn from this list and removed as they are used, so no pool name repeats.
-        // The first count - randompercent names come from here; for example, GetName(5, 2) takes
+        // The first count - randomCount names come from here; for example, GetName(5, 2) takes
         // three pool names and then generates two. The pool must hold at least that many names.
         List<int> index = new List<int>();
         for(int i = 0;i < nameList.Count;i++) {
@@ -63,15 +63,15 @@ public class NameCreater:MonoBehaviour {
         }
         List<int> randomIndex = new List<int>();
         //避免随机玩家名字随机到自己
-        int dd;
-        // dd is the player's own number when their name is the prefix plus digits. Otherwise it is
-        // 0, which the five-digit range never yields.
-        int.TryParse(GetPlayerName().Replace("玩家",string.Empty),out dd);
+        int playerNumber;
+        // playerNumber is the player's own number when their name is the prefix plus digits.
+        // Otherwise it is 0, which the five-digit range never yields.
+        int.TryParse(GetPlayerName().Replace("玩家",string.Empty),out playerNumber);
         for(int i = 0;i < count - nameCount;i++) {
             // Range(10000, 99999) yields 10000 to 99998. Redrawing until the value is unused keeps
-            // the generated names distinct from each other and from dd.
+            // the generated names distinct from each other and from playerNumber.
             var tempIndex = Random.Range(10000,99999);
-            while(randomIndex.Contains(tempIndex)||dd==tempIndex) {
+            while(randomIndex.Contains(tempIndex)||playerNumber==tempIndex) {
                 tempIndex = Random.Range(10000,99999);
             }
 
