@@ -12,7 +12,6 @@ using UnityEngine.UI;
 /// </summary>
 public class NamePanel:MonoBehaviour {
     public InputField inputField;
-    public NamePanel() { }
     public void Start() {
         inputField.text = NameCreater.GetPlayerName();
         Debug.Log("-----------------------------------" + inputField.text);
