@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class RewardPanel : BasePanel
 {
     public Text rewardCoinTxt;
-    private decimal reward1;
+    private decimal reward;
     public Button closeBtn;
     public Button getBtn;
     //奖励图片
@@ -68,8 +68,8 @@ public class RewardPanel : BasePanel
     private string GetRewardHalfHour()
     {
         double speed = (double)SlotPanel.Instance.UpdateOutccputSpeed();
-        reward1 = (decimal)(speed * 30 * 60);
-        return reward1.FormatNum();
+        reward = (decimal)(speed * 30 * 60);
+        return reward.FormatNum();
     }
 
     #region 点击关闭按钮
@@ -85,7 +85,7 @@ public class RewardPanel : BasePanel
             {
                 SoundControl.Instance.PlaySoundUI("GetAward");
                 CurrencyEffect.PlayEffect(CurrencyEffect.CurrencyType.coin, 100, getBtn.transform.position);
-            GameData.Instance.coinNum += (double)reward1;
+            GameData.Instance.coinNum += (double)reward;
                 GameController.EventDispatcher.DispatchEvent("event_updatecoin", GameData.Instance.coinNum);
             }
             else
@@ -113,7 +113,7 @@ public class RewardPanel : BasePanel
             {
                 SoundControl.Instance.PlaySoundUI("GetAward");
                 CurrencyEffect.PlayEffect(CurrencyEffect.CurrencyType.coin, 100, getBtn.transform.position);
-                GameData.Instance.coinNum += (double)reward1;
+                GameData.Instance.coinNum += (double)reward;
                 GameController.EventDispatcher.DispatchEvent("event_updatecoin", GameData.Instance.coinNum);
             }
             else
