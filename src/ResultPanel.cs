@@ -156,11 +156,11 @@ public class ResultPanel : BasePanel
         rewardDiamondObj.SetActive(true);
         // 获取钻石
         rewardDiamondNum = 0;
-        roadData a = Table<roadData>.Find(GameData.Instance.currentLevelID);
-        if(a != null)
+        roadData rData = Table<roadData>.Find(GameData.Instance.currentLevelID);
+        if(rData != null)
         {
-            rewardDiamondNum = a.diamonds;
-            rewardDiamondTxt.text = "x" + a.diamonds.ToString();
+            rewardDiamondNum = rData.diamonds;
+            rewardDiamondTxt.text = "x" + rData.diamonds.ToString();
         }
 
         victoryImg.gameObject.SetActive(true);
