@@ -72,13 +72,13 @@ public class ShopCarItem : MonoBehaviour
                 coinPrice.text = MyExtension.FormatNum((decimal)coinPriceCost, 2);
                 canBuy.interactable = coinPriceCost <= GameData.Instance.coinNum;
 
-                int recban = (int)(BuyCarManager.Instance.discount * 100);
-                if (recban % 5 != 0)
+                int discountPercent = (int)(BuyCarManager.Instance.discount * 100);
+                if (discountPercent % 5 != 0)
                 {
-                    recban++;
+                    discountPercent++;
                 }
-                recducePrice.transform.parent.gameObject.SetActive(recban > 0);
-                recducePrice.text = UtilTools.StringBuilder(recban, "%");
+                recducePrice.transform.parent.gameObject.SetActive(discountPercent > 0);
+                recducePrice.text = UtilTools.StringBuilder(discountPercent, "%");
                 break;
             case BuyCarManager.CanBuyState.diamon:
                 diamondPriceCost = BuyCarManager.Instance.getCarDiamondPrice(carLevel);
