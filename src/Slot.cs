@@ -15,7 +15,7 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
     public Image slotSelectImg;
     public bool isDrag = false;
     public bool isTrash = false;
-    private int isbox = 1;
+    private int currentBoxType = 1;
 
     Tweener selectImgTweener;
     public Button Box;
@@ -46,7 +46,7 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
 
     public void AddBox(int boxType = 1)
     {
-        isbox = boxType;
+        currentBoxType = boxType;
         boxImg.sprite = SlotPanel.Instance.slotBoxSprites[boxType - 1];
         Box.transform.position = boxStart.position;
         Box.GetComponent<Animator>().enabled = false;
@@ -101,10 +101,10 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
     {
         TimerManager.Destroy("DelayOpen" + gameObject.GetInstanceID());
         Box.gameObject.SetActive(false);
-        if (isbox < 5)
+        if (currentBoxType < 5)
         {
             CarItem carItem = null;
-            if (isbox == 1 || isbox == 3)
+            if (currentBoxType == 1 || currentBoxType == 3)
             {
                 carItem = SlotManager.Instance.GetCarItemById(BuyCarManager.Instance.GetFreeCarID());
             }
@@ -115,24 +115,24 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
             CreateCarItem(carItem);
             transform.SetAsLastSibling();
         }
-        else if (isbox == 6)
+        else if (currentBoxType == 6)
         {
 
             UIManager.Instance.GetPanel(PanelType.NewPackagePanel).OnEnter();
         }
-        else if (isbox == 7)
+        else if (currentBoxType == 7)
         {
             UIManager.Instance.GetPanel(PanelType.FuHuoPanel).OnEnter();
         }
-        else if (isbox == 8)
+        else if (currentBoxType == 8)
         {
             UIManager.Instance.GetPanel(PanelType.OnVocationPackage).OnEnter();
         }
-        else if (isbox == 9)
+        else if (currentBoxType == 9)
         {
             UIManager.Instance.GetPanel(PanelType.SuperPackage).OnEnter();
         }
-        else if (isbox == 5)
+        else if (currentBoxType == 5)
         {
             UIManager.Instance.GetPanel(PanelType.SuperAirPanel).OnEnter();
         }
