@@ -440,15 +440,13 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
         }
         if (CanCrit(currentID))
         {
-            int crliLabel = 1;
-
-            crliLabel = UnityEngine.Random.Range(0, 100);
+            int critRoll = UnityEngine.Random.Range(0, 100);
             int toCarID;
-            if (crliLabel < 65)
+            if (critRoll < 65)
             {
                 toCarID = GameData.Instance.maxCarLevel - currentID - 2;
             }
-            else if (crliLabel < 95)
+            else if (critRoll < 95)
             {
                 toCarID = GameData.Instance.maxCarLevel - currentID - 1;
             }
@@ -475,9 +473,8 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
             basevalue = 0;
             return true;
         }
-        int crliLabel = 1;
-        crliLabel = UnityEngine.Random.Range(0, 100);
-        if (crliLabel / 100f < critRate / 100f * (60 - (GameData.Instance.maxCarLevel - currentID)) / 60f)
+        int critRoll = UnityEngine.Random.Range(0, 100);
+        if (critRoll / 100f < critRate / 100f * (60 - (GameData.Instance.maxCarLevel - currentID)) / 60f)
         {
             basevalue = 0;
             return true;
