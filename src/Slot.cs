@@ -58,7 +58,7 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
              Box.GetComponent<Animator>().enabled = true;
              if (boxType < 5) {
              //延时打开
-             TimerManager.AddDelayTimer("DelayOpen" + gameObject.GetInstanceID(), (float)10, (args) => { ClickBox(); });
+             TimerManager.AddDelayTimer("DelayOpen" + gameObject.GetInstanceID(), 10, (args) => { ClickBox(); });
              }
          });
     }
@@ -81,7 +81,7 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
             //延时销毁
             int closeCount = 9;
             adCloseCount.text=closeCount.ToString();
-            TimerManager.AddTimerCount("DelayClose" + gameObject.GetInstanceID(), (float)9, (count, args) => {
+            TimerManager.AddTimerCount("DelayClose" + gameObject.GetInstanceID(), 9, (count, args) => {
                 closeCount--;
                 adCloseCount.text = closeCount.ToString();
                 if (closeCount==0)
