@@ -213,28 +213,28 @@ public class SlotManager : MonoBehaviour
             strs[i] = strs[i].Trim();
             strs[i] = strs[i].Replace("\t", " ");
             string[] leveltxt = strs[i].Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
-            decimal a = new decimal(0);
-            decimal b = new decimal(0);
+            decimal sellGold = new decimal(0);
+            decimal buyGold = new decimal(0);
             if (leveltxt[26].Contains("e+"))
             {
                 string[] sz = leveltxt[26].Split(new string[] { "e+" }, System.StringSplitOptions.RemoveEmptyEntries);
 
-                a = decimal.Parse(sz[0]) * (decimal)System.Math.Pow(10, int.Parse(sz[1]));
+                sellGold = decimal.Parse(sz[0]) * (decimal)System.Math.Pow(10, int.Parse(sz[1]));
             }
             else
             {
-                a = decimal.Parse(leveltxt[26]);
+                sellGold = decimal.Parse(leveltxt[26]);
             }
 
             if (leveltxt[19].Contains("e+"))
             {
                 string[] sz = leveltxt[19].Split(new string[] { "e+" }, System.StringSplitOptions.RemoveEmptyEntries);
 
-                b = decimal.Parse(sz[0]) * (decimal)System.Math.Pow(10, int.Parse(sz[1]));
+                buyGold = decimal.Parse(sz[0]) * (decimal)System.Math.Pow(10, int.Parse(sz[1]));
             }
             else
             {
-                b = decimal.Parse(leveltxt[19]);
+                buyGold = decimal.Parse(leveltxt[19]);
             }
 
 
@@ -244,8 +244,8 @@ public class SlotManager : MonoBehaviour
                 int.Parse(leveltxt[0]),
                 leveltxt[1], //名字
                 float.Parse(leveltxt[28]),//出生概率
-                a,//成本
-                b,//产值
+                sellGold,//成本
+                buyGold,//产值
                 float.Parse(leveltxt[20]),//基础成长指数
                 leveltxt[36], //role
                 "",
