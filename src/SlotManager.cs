@@ -265,18 +265,18 @@ public class SlotManager : MonoBehaviour
     private void ParseLevelDataTxt()
     {
         levelDataList = new List<LevelData>();
-        string[] carData = Resources.Load<LevelDataAsset>("LevelDataAsset").levelData;
+        string[] levelData = Resources.Load<LevelDataAsset>("LevelDataAsset").levelData;
         List<string> newstring = new List<string>();
-        for (int i = 0; i != carData.Length; i++)
+        for (int i = 0; i != levelData.Length; i++)
         {
             if (i != 0)
             {
-                newstring.Add(carData[i]);
+                newstring.Add(levelData[i]);
             }
         }
         string[] strs = newstring.ToArray();
         LevelData item = null;
-        Debug.Log(carData.Length);
+        Debug.Log(levelData.Length);
         Debug.Log(newstring.Count);
         for (int i = 0; i < strs.Length; i++)
         {
