@@ -59,7 +59,7 @@ public class ItemUI : MonoBehaviour
         Img.sprite = itemUI.ItemSprite;
         ItemSprite = itemUI.ItemSprite;
         item = itemUI.item;
-        float scale = (float)itemUI.ItemSprite.rect.height / itemUI.ItemSprite.rect.width;
+        float scale = itemUI.ItemSprite.rect.height / itemUI.ItemSprite.rect.width;
         Img.SetNativeSize();
         recttrans.sizeDelta = new Vector2(187, 187 * scale);
         if (levelTxt != null)
@@ -72,7 +72,7 @@ public class ItemUI : MonoBehaviour
         ItemSprite = Resources.Load<Sprite>(carItem.SpritePath);
         item = carItem;
         Img.sprite = ItemSprite;
-        float scale = (float)ItemSprite.rect.height / ItemSprite.rect.width;
+        float scale = ItemSprite.rect.height / ItemSprite.rect.width;
         Img.SetNativeSize();
         recttrans.sizeDelta = new Vector2(187, 187 * scale);
         if (levelTxt != null)

@@ -53,7 +53,7 @@ public class MusicEff : MonoBehaviour {
             PointList[(int)Mathf.Repeat(i, PointNum)].DOKill();
             if (Vector3.Distance(PointList[(int)Mathf.Repeat(i, PointNum)].transform.position, carTransform.position) < 50)
             {
-                PointList[(int)Mathf.Repeat(i, PointNum)].transform.DOScaleY(Mathf.Clamp(spectrum[(int)(Mathf.Abs(EFLength - i + StartPoint))] * 100 * power, 0, 1.2f), 0.2f);
+                PointList[(int)Mathf.Repeat(i, PointNum)].transform.DOScaleY(Mathf.Clamp(spectrum[Mathf.Abs(EFLength - i + StartPoint)] * 100 * power, 0, 1.2f), 0.2f);
                 // After the 0.2s rise, the marker shrinks to 0.01 over 0.5s.
                 PointList[(int)Mathf.Repeat(i, PointNum)].transform.DOScaleY(0.01f, 0.5f).SetDelay(0.2f);
                 

@@ -113,15 +113,15 @@ public class ShopItemItem : MonoBehaviour
         }
         else if (num < (decimal)1000 * 1000 * 1000 * 1000)
         {
-            temp = ((decimal)num / ((decimal)1000 * 1000 * 1000)).ToString("f2") + "b";
+            temp = (num / ((decimal)1000 * 1000 * 1000)).ToString("f2") + "b";
         }
         else if (num < (decimal)1000 * 1000 * 1000 * 1000 * 1000)
         {
-            temp = ((decimal)num / ((decimal)1000 * 1000 * 1000 * 1000)).ToString("f2") + "t";
+            temp = (num / ((decimal)1000 * 1000 * 1000 * 1000)).ToString("f2") + "t";
         }
         else
         {
-            temp = ((long)999).ToString("f2") + "t";
+            temp = 999.ToString("f2") + "t";
         }
         return temp;
     }
@@ -147,15 +147,15 @@ public class ShopItemItem : MonoBehaviour
         }
         else if (num < (double)1000 * 1000 * 1000 * 1000)
         {
-            temp = ((double)num / ((double)1000 * 1000 * 1000)).ToString("f2") + "b";
+            temp = (num / ((double)1000 * 1000 * 1000)).ToString("f2") + "b";
         }
         else if (num < (double)1000 * 1000 * 1000 * 1000 * 1000)
         {
-            temp = ((double)num / ((double)1000 * 1000 * 1000 * 1000)).ToString("f2") + "t";
+            temp = (num / ((double)1000 * 1000 * 1000 * 1000)).ToString("f2") + "t";
         }
         else
         {
-            temp = ((long)999).ToString("f2") + "t";
+            temp = 999.ToString("f2") + "t";
         }
         return temp;
     }
