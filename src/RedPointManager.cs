@@ -28,13 +28,13 @@ public class RedPointManager : MonoBehaviour
 
     public Dictionary<PointType,System.Action<GameObject>> redPointActions;
 
-    public void AddPoint(PointType poimtType,GameObject point)
+    public void AddPoint(PointType pointType,GameObject point)
     {
         if (redPointGO == null)
         {
             redPointGO = new Dictionary<PointType, GameObject>();
         }
-        redPointGO.Add(poimtType, point);
+        redPointGO.Add(pointType, point);
     }
 
     public void AddPointAction(PointType pointType, System.Action<GameObject> pointAction)
@@ -67,7 +67,7 @@ public class RedPointManager : MonoBehaviour
         }
     }
 
-    public void SyncLottery(GameObject lottertFreeBtn)
+    public void SyncLottery(GameObject lotteryFreeBtn)
     {
         if (GameData.Instance.freeLotteryCount == 0)
         {
@@ -85,9 +85,9 @@ public class RedPointManager : MonoBehaviour
         }
 
 
-        lottertFreeBtn.SetActive(GameData.Instance.freeLotteryCount != 0);
+        lotteryFreeBtn.SetActive(GameData.Instance.freeLotteryCount != 0);
     }
-    public void SyncShop(GameObject lottertFreeBtn)
+    public void SyncShop(GameObject shopFreeBtn)
     {
         bool showRedPoint = false;
         for (int i = 0; i < 50; i++)
@@ -97,6 +97,6 @@ public class RedPointManager : MonoBehaviour
                 showRedPoint = true;
             }
         }
-        lottertFreeBtn.SetActive(showRedPoint);
+        shopFreeBtn.SetActive(showRedPoint);
     }
 }
