@@ -136,9 +136,7 @@ public class ItemUI : MonoBehaviour
         outputcoin_recttrans.localPosition = Vector3.zero;
         outputcoin_text.enabled = true;
         decimal valueUI = item.OutputGold_second * (decimal)(time * Mathf.Max(1, BuyCarManager.Instance.coinSpeed));
-        string count = string.Empty;
-        count = MyExtension.FormatNum(valueUI, 2);
-        outputcoin_text.text = "+$" + count;
+        outputcoin_text.text = "+$" + MyExtension.FormatNum(valueUI, 2);
         outputcoin_recttrans.DOAnchorPosY(112.4f, 1).SetEase(Ease.Linear).OnComplete(() => { outputcoin_text.enabled = false; });
         GameData.Instance.OutputCoin(valueUI);
         GameController.EventDispatcher.DispatchEvent<double>("event_updatecoin", GameData.Instance.coinNum);

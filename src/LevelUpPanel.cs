@@ -65,9 +65,7 @@ public class LevelUpPanel : BasePanel
     {
         if (gameObject.activeInHierarchy)
         {
-            string num = string.Empty;
-            num = ((decimal)coinnum).FormatNum();
-            coinTxt.text = num;
+            coinTxt.text = ((decimal)coinnum).FormatNum();
         }
     }
     #endregion

@@ -308,8 +308,7 @@ public class MainPanel : BasePanel
     /// <param name="coinnum">金币数量</param>
     public override void UpdateCoin(double coinnum)
     {
-        string str = string.Empty;
-        str = MyExtension.FormatNum((decimal)coinnum);
+        string str = MyExtension.FormatNum((decimal)coinnum);
         //两个更新方式 一样
         coinBgTxt.text = str;
         coinTxt.text = str;
@@ -367,8 +366,7 @@ public class MainPanel : BasePanel
         outputspeed = (decimal) ((double) outputspeed * BuyCarManager.Instance.coinSpeed);
         GameData.Instance.coinSpeed = outputspeed;
         UpdateSpeedText();
-        string str = string.Empty;
-        str = MyExtension.FormatNum(outputspeed);
+        string str = MyExtension.FormatNum(outputspeed);
         coinSpeedTxt.text = str + "/秒";
     }
 

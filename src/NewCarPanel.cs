@@ -279,9 +279,7 @@ public class NewCarPanel : BasePanel
     {
         if (gameObject.activeInHierarchy)
         {
-            string str = "";
-            str = MyExtension.FormatNum((decimal)coinnum);
-            coinTxt.text = str;
+            coinTxt.text = MyExtension.FormatNum((decimal)coinnum);
         }
     }
 }

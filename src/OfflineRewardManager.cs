@@ -47,9 +47,7 @@ public class OfflineRewardManager : MonoBehaviour
         }
 
         List<offlinerewardData> datas = Table<offlinerewardData>.values;
-        float cutProportion = 0;
-
-        cutProportion = datas[datas.Count - 1].revenue_multiple;
+        float cutProportion = datas[datas.Count - 1].revenue_multiple;
         foreach (var item in datas)
         {
             if (offlineTime >= item.min_time && offlineTime < item.max_time)

@@ -259,7 +259,6 @@ public class UpgradeCarPanel : BasePanel
         {
             return;
         }
-        string coinstr = string.Empty;
-        coinstr = MyExtension.FormatNum((decimal)coinnum);
+        string coinstr = MyExtension.FormatNum((decimal)coinnum);
     }
 }
