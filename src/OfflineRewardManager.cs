@@ -60,10 +60,10 @@ public class OfflineRewardManager : MonoBehaviour
         ((OfflineRewardPanel)UIManager.Instance.GetPanel(PanelType.OfflineRewardPanel)).SetReward(rewardCoin * offlineTime * 60 * cutProportion);
         UIManager.Instance.GetPanel(PanelType.OfflineRewardPanel).OnEnter();
         GameData.Instance.lastTime = System.DateTime.Now.Ticks.ToString();
-        haceCheck = true;
+        hasChecked = true;
         GameData.Instance.SaveData();
     }
 
-    public static bool haceCheck = false;
+    public static bool hasChecked = false;
 
 }
