@@ -132,9 +132,9 @@ namespace System.NumericalUtil
             }
             string strTime = GameData.Instance.restorefreeTime;
             long time = UtilTools.LongParse(strTime); //将string 转化为 long
-            DateTime dt2 = new DateTime(time);
+            DateTime restoreTime = new DateTime(time);
 
-            if ((dt2 - DateTime.Now).TotalSeconds <= 0)
+            if ((restoreTime - DateTime.Now).TotalSeconds <= 0)
             {
                 GameData.Instance.freeLotteryCount = 3;
                 RedPointManager.Instance.SyncPointState(RedPointManager.PointType.freeLottery);
@@ -145,7 +145,7 @@ namespace System.NumericalUtil
                 TimerManager.Destroy("LotteryPanelTime");
                 return;
             }
-            freeTime.text = UtilTools.StringBuilder("恢复时间：", UtilTools.TimeFormatWithoutHour((int)(dt2 - DateTime.Now).TotalSeconds));
+            freeTime.text = UtilTools.StringBuilder("恢复时间：", UtilTools.TimeFormatWithoutHour((int)(restoreTime - DateTime.Now).TotalSeconds));
         }
         /// <summary>
         /// 抽奖盘离开
