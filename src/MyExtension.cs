@@ -111,11 +111,11 @@ public static class MyExtension
         return resultList;
     }
 
-    static readonly System.Random ser = new System.Random();
+    static readonly System.Random sharedRandom = new System.Random();
 
     public static bool GetBool(float value = 0.5f)
     {
-        return ser.GetBool(value);
+        return sharedRandom.GetBool(value);
     }
 
     public static bool GetBool(this System.Random random, float value = 0.5f)
