@@ -130,18 +130,18 @@ public class BuyCarManager : MonoBehaviour
                 canbuyid.Add(GameData.Instance.maxCarLevel - i);
             }
         }
-        double px = getCarCoinPrice(canbuyid[0]) / Mathf.Pow(2, canbuyid[0] - 1);
-        int loc = canbuyid[0];
+        double bestUnitPrice = getCarCoinPrice(canbuyid[0]) / Mathf.Pow(2, canbuyid[0] - 1);
+        int bestId = canbuyid[0];
         foreach(int tmp in canbuyid)
         {
-            double tpx = getCarCoinPrice(tmp) / Mathf.Pow(2, tmp - 1);
-            if(tpx < px)
+            double unitPrice = getCarCoinPrice(tmp) / Mathf.Pow(2, tmp - 1);
+            if(unitPrice < bestUnitPrice)
             {
-                px = tpx;
-                loc = tmp;
+                bestUnitPrice = unitPrice;
+                bestId = tmp;
             }
         }
-        return loc;
+        return bestId;
     }
 
 	/// <summary>
