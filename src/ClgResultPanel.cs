@@ -134,7 +134,7 @@ public class ClgResultPanel : BasePanel
         roadData rData = Table<roadData>.Find(GameData.Instance.currentLevelID);
         if (rData!=null)
         {
-            rewardDiamondNum = (decimal)rData.diamonds;
+            rewardDiamondNum = rData.diamonds;
         }
 
         rewardBtn.gameObject.SetActive(true);
