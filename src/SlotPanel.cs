@@ -491,11 +491,11 @@ public class SlotPanel : MonoBehaviour
     public List<Slot> FindEmptySlot()
     {
         List<Slot> TempList = new List<Slot>();
-        foreach (Slot var in slotList)
+        foreach (Slot slot in slotList)
         {
-            if (var.isEmpty())
+            if (slot.isEmpty())
             {
-                TempList.Add(var);
+                TempList.Add(slot);
             }
         }
         return TempList;
@@ -506,9 +506,9 @@ public class SlotPanel : MonoBehaviour
     /// </summary>
     public bool IsHaveEmptySlot()
     {
-        foreach (Slot var in slotList)
+        foreach (Slot slot in slotList)
         {
-            if (var.isEmpty())
+            if (slot.isEmpty())
             {
                 return true;
             }
@@ -543,11 +543,11 @@ public class SlotPanel : MonoBehaviour
     public List<Slot> FindSameSlot(CarItem item)
     {
         List<Slot> TempList = new List<Slot>();
-        foreach (Slot var in slotList)
+        foreach (Slot slot in slotList)
         {
-            if (var.transform.childCount > 1 && var.GetItemId() == item.ID)
+            if (slot.transform.childCount > 1 && slot.GetItemId() == item.ID)
             {
-                TempList.Add(var);
+                TempList.Add(slot);
             }
         }
         return TempList;
@@ -572,12 +572,12 @@ public class SlotPanel : MonoBehaviour
                 continue;
             }
 
-            foreach (Slot var in slotList)
+            foreach (Slot other in slotList)
             {
-                if (var.isEmpty()
-                    || var.IsDisplayBox()
-                    || var == first
-                    || var.GetItemId() != first.GetItemId())
+                if (other.isEmpty()
+                    || other.IsDisplayBox()
+                    || other == first
+                    || other.GetItemId() != first.GetItemId())
                 {
                     continue;
                 }
@@ -587,7 +587,7 @@ public class SlotPanel : MonoBehaviour
                     {
                         TempList.Add(first);
                     }
-                    TempList.Add(var);
+                    TempList.Add(other);
                     break;
                 }
             }
@@ -601,11 +601,11 @@ public class SlotPanel : MonoBehaviour
     public List<Slot> FindNotEmptySlot()
     {
         List<Slot> TempList = new List<Slot>();
-        foreach (Slot var in slotList)
+        foreach (Slot slot in slotList)
         {
-            if (!var.isEmpty())
+            if (!slot.isEmpty())
             {
-                TempList.Add(var);
+                TempList.Add(slot);
             }
         }
         return TempList;
@@ -633,11 +633,11 @@ public class SlotPanel : MonoBehaviour
     public void FindSelectSameSlot(Slot slot, CarItem item)
     {
         sameNotSelfSlots.Clear();
-        foreach (Slot var in slotList)
+        foreach (Slot other in slotList)
         {
-            if (var.transform.childCount > 1 && var.GetItemId() == item.ID && slot != var)
+            if (other.transform.childCount > 1 && other.GetItemId() == item.ID && slot != other)
             {
-                sameNotSelfSlots.Add(var);
+                sameNotSelfSlots.Add(other);
             }
         }
 
@@ -1015,11 +1015,11 @@ public class SlotPanel : MonoBehaviour
         decimal speed = new decimal(0);
         notEmptySlotList = null;
         notEmptySlotList = SlotPanel.Instance.FindNotEmptySlot();
-        foreach (Slot var in notEmptySlotList)
+        foreach (Slot slot in notEmptySlotList)
         {
-            if (var.carItemUI != null && var.carItemUI.item != null)
+            if (slot.carItemUI != null && slot.carItemUI.item != null)
             {
-                speed += var.carItemUI.item.OutputGold_second;
+                speed += slot.carItemUI.item.OutputGold_second;
             }
         }
         return speed;
