@@ -310,14 +310,14 @@ public class BuyCarManager : MonoBehaviour
 
         FreeCarsLevelUpData upData = Table<FreeCarsLevelUpData>.Find(maxLevel - currentCar);
         
-        int maxpro = 0;
+        int totalChance = 0;
         List<FreeCarsLevelUpData> allData = Table<FreeCarsLevelUpData>.values;
         foreach (FreeCarsLevelUpData data in allData)
         {
-            maxpro += data.freelevelup_chance;
+            totalChance += data.freelevelup_chance;
         }
 
-        if (upData != null && Random.Range(0, maxpro) < upData.freelevelup_chance)
+        if (upData != null && Random.Range(0, totalChance) < upData.freelevelup_chance)
         {
             return upData.plus_level;
         }
