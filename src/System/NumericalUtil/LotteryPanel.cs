@@ -111,11 +111,11 @@ namespace System.NumericalUtil
             else
             {
                 TimerManager.Destroy("LotteryPanelTime");
-                SetTimeTest();
-                TimerManager.AddTimerRepeat("LotteryPanelTime", 1f, SetTimeTest);
+                SyncRestoreTime();
+                TimerManager.AddTimerRepeat("LotteryPanelTime", 1f, SyncRestoreTime);
             }
         }
-        public void SetTimeTest(object[] args = null)
+        public void SyncRestoreTime(object[] args = null)
         {
             if (string.IsNullOrEmpty(GameData.Instance.restorefreeTime))
             {
