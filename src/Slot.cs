@@ -441,24 +441,24 @@ public class Slot : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IP
         if (CanCrit(currentID))
         {
             int critRoll = UnityEngine.Random.Range(0, 100);
-            int toCarID;
+            int upgradeNum;
             if (critRoll < 65)
             {
-                toCarID = GameData.Instance.maxCarLevel - currentID - 2;
+                upgradeNum = GameData.Instance.maxCarLevel - currentID - 2;
             }
             else if (critRoll < 95)
             {
-                toCarID = GameData.Instance.maxCarLevel - currentID - 1;
+                upgradeNum = GameData.Instance.maxCarLevel - currentID - 1;
             }
             else
             {
-                toCarID = GameData.Instance.maxCarLevel - currentID;
+                upgradeNum = GameData.Instance.maxCarLevel - currentID;
             }
-            ((CritPanel)UIManager.Instance.GetPanel(PanelType.CritPanel)).TriggerCritCar(currentID, toCarID + currentID);
+            ((CritPanel)UIManager.Instance.GetPanel(PanelType.CritPanel)).TriggerCritCar(currentID, upgradeNum + currentID);
             ((MainPanel)UIManager.Instance.GetPanel(PanelType.MainPanel)).UpdateCritRateState();    //更新暴击进度条
-            Debug.Log("暴击车辆：" + toCarID);
+            Debug.Log("暴击车辆：" + upgradeNum);
             Debug.Log("暴击车辆保底值：" + basevalue);
-            return toCarID;
+            return upgradeNum;
         }
         else
         {
