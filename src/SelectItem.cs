@@ -8,20 +8,20 @@ public class SelectItem : MonoBehaviour
     public Image Img;
     public Image lockImg;
 
-    bool isLock;
+    bool isUnlocked;
 
-    public void SetItem(Sprite sprite,bool islock,Vector2 pos, CarItem caritem)
+    public void SetItem(Sprite sprite,bool isUnlocked,Vector2 pos, CarItem caritem)
     {
         this.gameObject.SetActive(true);
         this.Img.sprite = sprite;
-        this.isLock = islock;
+        this.isUnlocked = isUnlocked;
         this.carItem = caritem;
         float bili = sprite.rect.height / sprite.rect.width;
         Img.SetNativeSize();
         recttrans.sizeDelta = new Vector2(190, 190 * (bili));
         recttrans.anchoredPosition = pos;
 
-        if (islock)
+        if (isUnlocked)
         {
             lockImg.enabled = false;
             Img.color = Color.white;
@@ -34,7 +34,7 @@ public class SelectItem : MonoBehaviour
     }
     public void UnLockCar()
     {
-        isLock = true;
+        isUnlocked = true;
         lockImg.enabled = false;
         Img.color = Color.white;
     }
