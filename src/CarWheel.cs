@@ -12,7 +12,7 @@ public class CarWheel : MonoBehaviour {
 
     // Use this for initialization
     public void Awake () {
-		m_fTurnSpeed = 54.000004f;
+		m_fTurnSpeed = 180 * 0.3f;
         m_Trans = this.transform;
     }
 
