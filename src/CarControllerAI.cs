@@ -729,7 +729,7 @@ public class CarControllerAI : MonoBehaviour
     {
         if (curMoveSpeed < roadMaxSpeed)
         {
-            curMoveSpeed += ((roadMaxSpeed / 0.6666667f) * timedelta);
+            curMoveSpeed += ((roadMaxSpeed / (2f / 3f)) * timedelta);
         }
         if (curMoveSpeed > roadMaxSpeed)
         {
