@@ -679,7 +679,7 @@ public class PreviewAI : MonoBehaviour
             float speed = curMoveSpeed * Time.deltaTime;//距离
             if (carState != CarState.Fly && carState != CarState.Finish)
             {
-                speed = speed / Mathf.Cos(3.1415927f * this.transform.eulerAngles.x / 180f);
+                speed = speed / Mathf.Cos(Mathf.PI * this.transform.eulerAngles.x / 180f);
                 rigid.velocity = Vector3.zero;
                 transform.Translate(curMoveDir * speed, Space.World);//平移
             }
