@@ -189,7 +189,7 @@ public class CarControllerAI : MonoBehaviour
             currentTrailRenderer = new TrailRenderer[trails.Length];
             for (int i = 0; i < trails.Length; i++)
             {
-                currentTrailRenderer[i] = (Instantiate(trails[i].gameObject) as GameObject).GetComponent<TrailRenderer>();
+                currentTrailRenderer[i] = Instantiate(trails[i].gameObject).GetComponent<TrailRenderer>();
                 currentTrailRenderer[i].transform.SetParent(DriftTrailRoot.transform, false);
                 currentTrailRenderer[i].transform.position = trails[i].transform.position;
                 currentTrailRenderer[i].time = 9999;

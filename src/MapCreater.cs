@@ -340,7 +340,7 @@ public class MapCreater : MonoBehaviour {
 
     public GameObject LoadCarItem(CarItem carItem) {
         string path = "Cars/" + carItem.car_path + "/" + carItem.car_path;
-        return (GameObject)Resources.Load<GameObject>(path);
+        return Resources.Load<GameObject>(path);
     }
 
     public void MultiSureStart() {
