@@ -1139,7 +1139,7 @@ public class CarControllerAI : MonoBehaviour
             {
                 SoundControl.Instance.PlaySound("CoinGet", 1.0f);
                 other.gameObject.GetComponent<CoinInScene>().Eat();
-                EndLessMapCreater.Instance.getCoin = EndLessMapCreater.Instance.getCoin + ((new decimal(50) * GameData.Instance.coinSpeed));
+                EndLessMapCreater.Instance.getCoin += 50 * GameData.Instance.coinSpeed;
             }
             if (other.gameObject.GetComponent<DiamondInScene>() != null)
             {
