@@ -178,7 +178,7 @@ public class MrAdManager : MonoBehaviour {
         RateApp.RateGame();
 
         Debug.Log("好评奖励 200金币 10生命");
-        GameData.Instance.diamondsNum += (decimal)5;
+        GameData.Instance.diamondsNum += 5;
         TipManager.ins.ShowText("恭喜获得5钻石");
         commitBg.DOScale(0f, 0.3f).SetEase(Ease.InBack).OnComplete(() =>
         {
@@ -657,10 +657,10 @@ public class MrAdManager : MonoBehaviour {
             // 0.2 delay.
             p.cbi.Add(VELMENEX.DevKit.EventType.关闭, () => {
                 Time.timeScale = 1;
-                TimerManager.AddDelayTimer("delayShowNormal", 0.2f,(TimerManager.TimerManagerHandler)((object[] args) =>
+                TimerManager.AddDelayTimer("delayShowNormal", 0.2f, (args) =>
                 {
                     TJAds.ShowNormal();
-                }));
+                });
             });
             TJAds.ShowNormal(p);
         }

@@ -31,7 +31,7 @@ namespace VELMENEX.ADS
                 {
                     cbi = CallbackManager.Set(param.cbi),
                     id = param.id,
-                    place = ((int)param.place),
+                    place = (int)param.place,
                     extraAd = param.extraAd,
                     template = param.template,
                     video = param.video
