@@ -67,8 +67,7 @@ public class P104 : MonoBehaviour
     {
         get
         {
-            var delta = (layout.sizeDelta.x - (layout.parent as RectTransform).sizeDelta.x) / 2;
-            return delta;
+            return (layout.sizeDelta.x - (layout.parent as RectTransform).sizeDelta.x) / 2;
         }
     }
 
@@ -76,8 +75,7 @@ public class P104 : MonoBehaviour
     {
         get
         {
-            var delta = ((layout.parent as RectTransform).sizeDelta.x - layout.sizeDelta.x) / 2;
-            return delta;
+            return ((layout.parent as RectTransform).sizeDelta.x - layout.sizeDelta.x) / 2;
         }
     }
 
