@@ -22,8 +22,7 @@ namespace VELMENEX.Log
             Debug.Log(what);
             try
             {
-                RuntimePlatform plat = Application.platform;
-                switch (plat)
+                switch (Application.platform)
                 {
                     case RuntimePlatform.Android:
                         using (AndroidJavaClass ajc = new AndroidJavaClass("tj.log.Api"))

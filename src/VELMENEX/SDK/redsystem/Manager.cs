@@ -24,8 +24,7 @@ namespace VELMENEX.SDK.redsystem
 
         public override void OnInit()
         {
-            RuntimePlatform plat = Application.platform;
-            switch (plat)
+            switch (Application.platform)
             {
                 default: StartCoroutine(RequestTest()); break;
                 case RuntimePlatform.Android:
