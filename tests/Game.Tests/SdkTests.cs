@@ -1,5 +1,5 @@
 /*
- * Ads, purchases, analytics and config (jobs 48-58), settings and misc (59-64), seen through the
+ * Ads, purchases, analytics and config, settings and misc, seen through the
  * "[phone]" lines the phone stand-in prints and the saved PlayerPrefs. The phone answers every ad
  * as watched and every purchase as unpaid.
  */
@@ -18,7 +18,7 @@ public class SdkTests
         return PlayerRun.Veteran(prefs);
     }
 
-    [Fact] // job 48: with "watch ad" turned on (the toggle starts off), day 2's 30 doubles
+    [Fact] // with "watch ad" turned on (the toggle starts off), day 2's 30 doubles
     public void RewardedAdPaysTheDoubledCheckIn()
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "QianDao", "1,0,0,0,0,0,0" }, { "QianDaoTime", "2000,1,1" } });
@@ -29,7 +29,7 @@ public class SdkTests
         Assert.Equal("1-0-0", run.Pref("missionData2")); // the "watch 3 ads" task counts it
     }
 
-    [Fact] // job 49
+    [Fact]
     public void RandomNameShowsAnInterstitial()
     {
         PlayerRun run = Garage();
@@ -37,7 +37,7 @@ public class SdkTests
         Assert.Contains("[phone] tj.ADS.ExApi.ShowNormal", run.Output);
     }
 
-    [Theory] // job 49's pacing on a result: none before level 5, then every 2nd result
+    [Theory] // the interstitial's pacing on a result: none before level 5, then every 2nd result
     [InlineData(3, "最少5关开始展示广告")]
     [InlineData(6, "每2关展示一次广告")]
     public void ResultInterstitialPacing(int level, string reason)
@@ -48,7 +48,7 @@ public class SdkTests
         Assert.DoesNotContain("tj.ADS.ExApi.ShowNormal", run.Output);
     }
 
-    [Fact] // job 49's remote pacing: the online parameter InsertAbt (a JSON text) moves the start to level 3, every result
+    [Fact] // the interstitial's remote pacing: the online parameter InsertAbt (a JSON text) moves the start to level 3, every result
     public void RemotePacingFromTheOnlineParameters()
     {
         PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "GameData.currentLevelID", 3 } });
@@ -58,7 +58,7 @@ public class SdkTests
         Assert.Contains("[phone] tj.ADS.ExApi.ShowNormal", run.After("wait 40"));
     }
 
-    [Fact] // job 50
+    [Fact]
     public void PopupShowsTheBannerAndClosingRemovesIt()
     {
         PlayerRun run = Garage();
@@ -67,7 +67,7 @@ public class SdkTests
         Assert.Contains("[phone] tj.ADS.ExApi.RemoveBanner", run.After("tap Canvas/Panel/TaskPanel(Clone)/Panel/CloseBtn"));
     }
 
-    [Fact] // job 51, on channel oppo: with a full garage, a car sold just before 190 s leaves the slot the ad box takes
+    [Fact] // on channel oppo: with a full garage, a car sold just before 190 s leaves the slot the ad box takes
     public void OppoAdBoxShowsANativeAdAndATapSendsAdNew()
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "GameData.slots", "2,2,2,2,2,2,2,2,2,2,2,2" }, { "GameData.maxCarLevel", 2 } });
@@ -83,7 +83,7 @@ public class SdkTests
         Assert.Contains("[phone] tj.GSA.ExApi.Event {\"id\":\"AD_new\"", tap);
     }
 
-    [Fact] // jobs 54 and 58: boot analytics, and the config sync's answer coming back through the bridge
+    [Fact] // boot analytics, and the config sync's answer coming back through the bridge
     public void BootSendsAnalyticsAndTheBridgeDeliversAnswers()
     {
         PlayerRun run = Garage();
@@ -94,7 +94,7 @@ public class SdkTests
         Assert.Contains(" - Complete - ", run.Output);
     }
 
-    [Fact] // jobs 55 and 56: with no settings file, remote config arrives with ads on; the channel reaches ReYun's install
+    [Fact] // with no settings file, remote config arrives with ads on; the channel reaches ReYun's install
     public void RemoteConfigTurnsAdsOnAndTheChannelIsReported()
     {
         PlayerRun run = Garage();
@@ -104,7 +104,7 @@ public class SdkTests
         Assert.Contains("\"channelid\":\"com.example.cargame-google\"", run.Output);
     }
 
-    [Fact] // job 55: a config answer with ads off hides the auto-compose ad button; its test price is what a purchase sends
+    [Fact] // a config answer with ads off hides the auto-compose ad button; its test price is what a purchase sends
     public void RemoteConfigWithAdsOffAndATestPrice()
     {
         PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object> { { "GameData.currentLevelID", 8 } });
@@ -118,7 +118,7 @@ public class SdkTests
         Assert.Equal(0, run.Number("GameData.diamondsNum"));
     }
 
-    [Fact] // job 57: the promo server is unreachable here: no promo is shown or opened, no error is thrown, and the game goes on
+    [Fact] // the promo server is unreachable here: no promo is shown or opened, no error is thrown, and the game goes on
     public void UnreachablePromoServerShowsNoPromo()
     {
         PlayerRun run = Garage();
@@ -130,7 +130,7 @@ public class SdkTests
         Assert.Contains("ShopPanel(Clone)", run.After("look"));
     }
 
-    [Theory] // job 59
+    [Theory]
     [InlineData("SoundToggle", "GameData.SoundOpen", "GameData.MusicOpen")]
     [InlineData("MusicToggle", "GameData.MusicOpen", "GameData.SoundOpen")]
     public void SettingsToggleTurnsOneKindOfSoundOff(string toggle, string off, string on)
@@ -142,7 +142,7 @@ public class SdkTests
         Assert.Equal(0, run.Number(on));
     }
 
-    [Fact] // job 62
+    [Fact]
     public void FastSpeedInfoPanelOpens()
     {
         PlayerRun run = Garage();
@@ -150,7 +150,7 @@ public class SdkTests
         Assert.Contains("FastSpeedPanel(Clone)", run.After("look"));
     }
 
-    [Fact] // job 64: developer keys: K adds a slot, C places a copy of the highest car
+    [Fact] // developer keys: K adds a slot, C places a copy of the highest car
     public void DeveloperKeysAddASlotAndACar()
     {
         PlayerRun run = Garage();
