@@ -436,7 +436,7 @@ public class MrAdManager : MonoBehaviour {
         if (!isOpenAd)
             return;
         // The banner is requested at place11.
-        IeShowBanner();
+        ShowBottomBanner();
         Debug.Log("打开横幅");
     }
 
@@ -449,7 +449,7 @@ public class MrAdManager : MonoBehaviour {
         Debug.Log("关闭横幅");
         TJAds.RemoveBanner();
     }
-    private void IeShowBanner()
+    private void ShowBottomBanner()
     {
        TJAds.ShowBanner(new TJAds.Param(){place = TJAds.Place.place11});
     }
