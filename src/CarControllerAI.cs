@@ -189,7 +189,7 @@ public class CarControllerAI : MonoBehaviour
             currentTrailRenderer = new TrailRenderer[trails.Length];
             for (int i = 0; i < trails.Length; i++)
             {
-                currentTrailRenderer[i] = (Instantiate(trails[i].gameObject) as GameObject).GetComponent<TrailRenderer>();
+                currentTrailRenderer[i] = Instantiate(trails[i].gameObject).GetComponent<TrailRenderer>();
                 currentTrailRenderer[i].transform.SetParent(DriftTrailRoot.transform, false);
                 currentTrailRenderer[i].transform.position = trails[i].transform.position;
                 currentTrailRenderer[i].time = 9999;
@@ -729,7 +729,7 @@ public class CarControllerAI : MonoBehaviour
     {
         if (curMoveSpeed < roadMaxSpeed)
         {
-            curMoveSpeed += ((roadMaxSpeed / 0.6666667f) * timedelta);
+            curMoveSpeed += ((roadMaxSpeed / (2f / 3f)) * timedelta);
         }
         if (curMoveSpeed > roadMaxSpeed)
         {
@@ -1139,7 +1139,7 @@ public class CarControllerAI : MonoBehaviour
             {
                 SoundControl.Instance.PlaySound("CoinGet", 1.0f);
                 other.gameObject.GetComponent<CoinInScene>().Eat();
-                EndLessMapCreater.Instance.getCoin = EndLessMapCreater.Instance.getCoin + ((new decimal(50) * GameData.Instance.coinSpeed));
+                EndLessMapCreater.Instance.getCoin += 50 * GameData.Instance.coinSpeed;
             }
             if (other.gameObject.GetComponent<DiamondInScene>() != null)
             {
