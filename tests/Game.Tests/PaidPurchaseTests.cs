@@ -1,5 +1,5 @@
 /*
- * The one purchase the phone stand-in is told to answer paid (job 52's pipeline): the game runs
+ * The one purchase the phone stand-in is told to answer paid: the game runs
  * in this process so the test can set PhoneSdk.Billing.PayOverride, and drives it with the
  * Player's own commands.
  */
@@ -14,7 +14,7 @@ public class InProcessCollection { }
 [Collection("InProcess")]
 public class PaidPurchaseTests : IDisposable
 {
-    [Fact] // job 52: a versus loss opens the pay shop; the 30-diamond pack, paid, is delivered and saved
+    [Fact] // a versus loss opens the pay shop; the 30-diamond pack, paid, is delivered and saved
     public void PaidDiamondPackIsDelivered()
     {
         string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));

@@ -1,5 +1,5 @@
 /*
- * Racing modes (jobs 29-37): normal levels, steering, crash and fail paths, trial car, versus,
+ * Racing modes: normal levels, steering, crash and fail paths, trial car, versus,
  * challenge mode and its tickets. Levels 3 to 6 are won by replaying the holds and releases a
  * driver that read the car's position found; the other tests let the car leave the road.
  */
@@ -43,7 +43,7 @@ public class RaceTests
         return commands;
     }
 
-    [Fact] // jobs 29 and 30: steered to the end, level 3 is won: its 5 diamonds, and level 4 is saved
+    [Fact] // steered to the end, level 3 is won: its 5 diamonds, and level 4 is saved
     public void SteeringToTheEndWinsTheLevel()
     {
         PlayerRun run = AtLevel(3);
@@ -61,7 +61,7 @@ public class RaceTests
         Assert.Equal(5, run.Number("GameData.diamondsNum"));
     }
 
-    [Fact] // job 29
+    [Fact]
     public void StartButtonBuildsTheLevelAndCountsDown()
     {
         PlayerRun run = AtLevel(3);
@@ -72,7 +72,7 @@ public class RaceTests
         Assert.Contains("Timer  \"3\"", run.After("look"));
     }
 
-    [Fact] // job 31: a crash offers to continue (the button answers the screen's release); the ad puts the car back
+    [Fact] // a crash offers to continue (the button answers the screen's release); the ad puts the car back
     public void CrashOffersToContinueAfterAnAd()
     {
         PlayerRun run = AtLevel(6);
@@ -83,7 +83,7 @@ public class RaceTests
         Assert.DoesNotContain("LevelFail", run.Output);
     }
 
-    [Fact] // job 31: a continue offer left to run out ends the race
+    [Fact] // a continue offer left to run out ends the race
     public void CrashNotContinuedGoesToTheFailResult()
     {
         PlayerRun run = AtLevel(6);
@@ -95,7 +95,7 @@ public class RaceTests
         Assert.Equal(6, run.Number("GameData.currentLevelID"));
     }
 
-    [Fact] // job 32
+    [Fact]
     public void HomeAfterAFailReturnsToTheGarage()
     {
         PlayerRun run = AtLevel(3);
@@ -107,7 +107,7 @@ public class RaceTests
         Assert.Equal(1, run.Number("FailCount"));
     }
 
-    [Theory] // job 33: after two fails a stronger car is offered for 5 diamonds
+    [Theory] // after two fails a stronger car is offered for 5 diamonds
     [InlineData(7, 2, true)]
     [InlineData(4, 4, false)]
     public void TrialCarOfferedAfterTwoFails(int diamonds, int left, bool trying)
@@ -122,7 +122,7 @@ public class RaceTests
         Assert.Equal(trying, run.Output.Contains("\"id\":\"dio_try\""));
     }
 
-    [Fact] // job 34
+    [Fact]
     public void VersusCrashShowsTheVersusFailResult()
     {
         PlayerRun run = AtLevel(8);
@@ -136,7 +136,7 @@ public class RaceTests
         Assert.Equal(8, run.Number("GameData.currentLevelID"));
     }
 
-    [Fact] // job 35: left during the countdown (the race goes on behind the dialog, so a later leave can crash first)
+    [Fact] // left during the countdown (the race goes on behind the dialog, so a later leave can crash first)
     public void LeavingAVersusRaceCountsAsALoss()
     {
         PlayerRun run = AtLevel(8, new Dictionary<string, object> { { "SuccessCount", 1 } });
@@ -148,7 +148,7 @@ public class RaceTests
         Assert.DoesNotContain("MultiCloseBtn", run.After("look"));
     }
 
-    [Fact] // job 36
+    [Fact]
     public void ChallengeUsesATicketAndRecordsTheDistance()
     {
         PlayerRun run = AtLevel(30);
@@ -161,7 +161,7 @@ public class RaceTests
         Assert.DoesNotContain("ArgumentNullException", run.Output); // the online parameters it reads are there
     }
 
-    [Theory] // job 36's guards: locked below level 30; no tickets opens the ticket shop
+    [Theory] // challenge mode is locked below level 30; no tickets opens the ticket shop
     [InlineData(29, 3, "暂未解锁")]
     [InlineData(30, 0, "BuyClgTimesPanel(Clone)")]
     public void ChallengeRefusedWhenLockedOrOutOfTickets(int level, int tickets, string shown)
@@ -173,7 +173,7 @@ public class RaceTests
         Assert.Equal(tickets, run.Number("GameData.challengTimes"));
     }
 
-    [Theory] // job 37
+    [Theory]
     [InlineData(12, 2, 1, "购买成功")]
     [InlineData(9, 9, 0, "钻石不足")]
     public void BuyAChallengeTicketForTenDiamonds(int diamonds, int left, int tickets, string tip)

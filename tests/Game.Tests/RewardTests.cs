@@ -1,5 +1,5 @@
 /*
- * Rewards and events (jobs 38-47): check-in, tasks, lottery, airbag, time profit, offline reward,
+ * Rewards and events: check-in, tasks, lottery, airbag, time profit, offline reward,
  * level-up, redeem codes, rating prompt and red-point badges.
  */
 using System;
@@ -23,7 +23,7 @@ public class RewardTests
         return PlayerRun.Veteran(prefs);
     }
 
-    [Theory] // job 38: day 1 of the week pays 20 diamonds, day 2 pays 30, without the ad
+    [Theory] // day 1 of the week pays 20 diamonds, day 2 pays 30, without the ad
     [InlineData("0,0,0,0,0,0,0", 20, "1,0,0,0,0,0,0")]
     [InlineData("1,0,0,0,0,0,0", 30, "1,1,0,0,0,0,0")]
     public void CheckInPaysTodaysDiamonds(string claimed, int diamonds, string after)
@@ -37,7 +37,7 @@ public class RewardTests
         Assert.Contains("\"id\":\"sign\"", run.Output);
     }
 
-    [Theory] // job 38's guard: one claim a day, whichever button
+    [Theory] // one check-in claim a day, whichever button
     [InlineData("SingleBtn")]
     [InlineData("DoubleBtn")]
     public void CheckInRefusedWhenAlreadyClaimedToday(string button)
@@ -49,7 +49,7 @@ public class RewardTests
         Assert.Equal("1,0,0,0,0,0,0", run.Pref("QianDao"));
     }
 
-    [Fact] // job 39: both daily tasks done; items share a name, so the tap reaches the last one (watch 3 ads: 5 diamonds)
+    [Fact] // both daily tasks done; items share a name, so the tap reaches the last one (watch 3 ads: 5 diamonds)
     public void ClaimADailyTask()
     {
         PlayerRun run = Garage(new Dictionary<string, object>
@@ -63,7 +63,7 @@ public class RewardTests
         Assert.Contains("\"id\":\"everydtask12\"", run.Output);
     }
 
-    [Fact] // job 40
+    [Fact]
     public void LotterySpinForFiveDiamonds()
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "GameData.diamondsNum", "6" } });
@@ -75,7 +75,7 @@ public class RewardTests
         Assert.True(run.Number("GameData.diamondsNum") is 1 or 21); // 20 diamonds is one of the prizes
     }
 
-    [Theory] // job 40's guards
+    [Theory]
     [InlineData("RewardBtn", 4, 3, "钻石不足")]
     [InlineData("DoubleBtn", 0, 0, "免费次数不足")]
     public void LotteryRefusedWithoutDiamondsOrFreeSpins(string button, int diamonds, int free, string tip)
@@ -90,7 +90,7 @@ public class RewardTests
         Assert.DoesNotContain("GetReward", run.After("look"));
     }
 
-    [Theory] // job 41: the bag pops up after 60 s; its gift costs 3 diamonds
+    [Theory] // the bag pops up after 60 s; its gift costs 3 diamonds
     [InlineData(6, 3, "diaairz")]
     [InlineData(2, 2, "钻石不足")]
     public void AirbagGiftForThreeDiamonds(int diamonds, int left, string sign)
@@ -102,7 +102,7 @@ public class RewardTests
         Assert.Equal(left, run.Number("GameData.diamondsNum"));
     }
 
-    [Fact] // job 42
+    [Fact]
     public void TimeProfitGivesHalfAnHourOfIncomeAfterAnAd()
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "GameData.currentUserLevel", 3 } });
@@ -112,7 +112,7 @@ public class RewardTests
         Assert.True(run.Number("GameData.coinNum") >= 1000 + 1800);
     }
 
-    [Theory] // job 43: two hours away pays; five minutes away shows nothing
+    [Theory] // two hours away pays; five minutes away shows nothing
     [InlineData(-2, true)]
     [InlineData(-0.08, false)]
     public void OfflineRewardOnReturn(double hours, bool paid)
@@ -123,7 +123,7 @@ public class RewardTests
         Assert.Equal(paid, run.Number("GameData.coinNum") > 100000);
     }
 
-    [Fact] // job 44: a merge (here by auto-compose) fills the exp bar to level 2: 1000 coins, 6 diamonds
+    [Fact] // a merge (here by auto-compose) fills the exp bar to level 2: 1000 coins, 6 diamonds
     public void LevelUpRewardAfterAMerge()
     {
         PlayerRun run = Garage(new Dictionary<string, object> { { "GameData.slots", "1,1,0,0" }, { "GameData.currentUserHadExp", 4 } });
@@ -133,7 +133,7 @@ public class RewardTests
         Assert.Contains("\"id\":\"person_level\"", run.Output);
     }
 
-    [Fact] // job 45
+    [Fact]
     public void RedeemACoinCode()
     {
         PlayerRun run = Garage(new Dictionary<string, object>());
@@ -143,7 +143,7 @@ public class RewardTests
         Assert.Equal("ynn", run.Pref("REDEEM"));
     }
 
-    [Theory] // job 45's guards
+    [Theory]
     [InlineData("", "兑换码不能为空")]
     [InlineData("AQMPY12345", "无效的兑换码")]
     [InlineData("ZQMPY123456", "无效的兑换码")]
@@ -158,7 +158,7 @@ public class RewardTests
         Assert.Equal("nyn", run.Pref("REDEEM"));
     }
 
-    [Fact] // job 46: on a day that allows it, the 4th won level brings the rating prompt; rating pays 5 diamonds
+    [Fact] // on a day that allows it, the 4th won level brings the rating prompt; rating pays 5 diamonds
     public void RatingPromptAfterTheFourthWin()
     {
         PlayerRun run = PlayerRun.Veteran(new Dictionary<string, object>
@@ -179,7 +179,7 @@ public class RewardTests
         Assert.Equal(double.Parse(before.Substring(0, before.IndexOf('\n'))) + 5, run.Number("GameData.diamondsNum"));
     }
 
-    [Theory] // job 47: the lottery dot shows while free spins are left, or once the 8 h refill is due
+    [Theory] // the lottery dot shows while free spins are left, or once the 8 h refill is due
     [InlineData(3, 2.0, true)]
     [InlineData(0, 2.0, false)]
     [InlineData(0, -1.0, true)]

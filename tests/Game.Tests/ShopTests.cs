@@ -1,5 +1,5 @@
 /*
- * Jobs 20-28 (shop and economy): the bottom tabs, shop cars and cards, the speed-up, the time
+ * Shop and economy: the bottom tabs, shop cars and cards, the speed-up, the time
  * prop, the VIP daily diamonds, and the real-money shop (MoneyPanel) and pack popups, which a lost
  * versus race opens. The phone answers every purchase unpaid: nothing may be delivered.
  */
@@ -226,7 +226,7 @@ public class ShopTests
     const string Money = "Canvas/Panel/MoneyPanel(Clone)/Panel/";
     const string PayShop = "tap Canvas/Panel/MultiResultPanel(Clone)/Panel/FailRoot/ShopBtn";
 
-    [Fact] // job 25: the "+" beside the currencies opens the diamond shop
+    [Fact] // the "+" beside the currencies opens the diamond shop
     public void AnUnpaidDiamondPackDeliversNothing()
     {
         PlayerRun run = Garage();
@@ -237,7 +237,7 @@ public class ShopTests
         Assert.Equal(0, run.Number("GameData.diamondsNum"));
     }
 
-    [Fact] // job 26
+    [Fact]
     public void AnUnpaidVipCardGivesNoCardAndNoDiamonds()
     {
         PlayerRun run = AfterAVersusLoss(PayShop, "tap " + Money + "Property/Vip2", "wait 1", "look");
@@ -248,7 +248,7 @@ public class ShopTests
         Assert.Contains("Vip2  [button]\n            UnGet", run.After("look"));
     }
 
-    [Fact] // job 28: the versus result's revive-pack popup
+    [Fact] // the versus result's revive-pack popup
     public void AnUnpaidPackFromItsPopupGivesNothing()
     {
         PlayerRun run = AfterAVersusLoss("tap Canvas/Panel/MultiResultPanel(Clone)/Panel/FailRoot/FuHuoBtn",

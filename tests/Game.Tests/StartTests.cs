@@ -1,5 +1,5 @@
 /*
- * Jobs 1-7 (start and first run): the terms panel, the boot tables, the garage screen, the player
+ * Start and first run: the terms panel, the boot tables, the garage screen, the player
  * name, the garage tutorial, the first-race tutorial and the idle hint, run through the Player.
  */
 using System.Collections.Generic;
