@@ -263,7 +263,7 @@ public class CarControllerAI : MonoBehaviour
         carContrl = 0.6f - carItem.ID * 0.006f;
         AISpeed = 0.56f - (carItem.ID - 1) * 0.0057142857f;
         saftDriftDis = AISpeed * roadMaxSpeed * 0.9f;
-        halfSaftDirftDis = saftDriftDis * 1 / 2f;
+        halfSaftDirftDis = saftDriftDis / 2f;
         driftEndSpeed = roadMaxSpeed;
         switch (AILevel)
         {
@@ -565,7 +565,7 @@ public class CarControllerAI : MonoBehaviour
     private float CalDriftAI(int driftDir)
     {
         saftDriftDis = AISpeed * roadMaxSpeed * 0.9f;
-        halfSaftDirftDis = saftDriftDis * 1 / 2f;
+        halfSaftDirftDis = saftDriftDis / 2f;
         float standardCorner = driftDir == 0 ? roadCorner.insidePoint.x - (saftDriftDis - 0.5f * roadCorner.roadWidth) : roadCorner.insidePoint.z + (saftDriftDis - 0.5f * roadCorner.roadWidth);
         int plusOrMunium = Random.Range(0, 2);
         float random = Random.Range(0f, 10f);
@@ -1034,7 +1034,7 @@ public class CarControllerAI : MonoBehaviour
                 lastLeavePos = transform.position;
             }
             curMoveDir.y = 0;
-            rigid.velocity = Vector3.down * 0 + transform.forward * curMoveSpeed;
+            rigid.velocity = transform.forward * curMoveSpeed;
             StopTrail();
         }
     }

@@ -6,10 +6,6 @@ public class CarWheel : MonoBehaviour {
 
     private Transform m_Trans;
 
-    public CarWheel()
-    {
-    }
-
     // Use this for initialization
     public void Awake () {
 		m_fTurnSpeed = 180 * 0.3f;

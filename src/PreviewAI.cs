@@ -789,7 +789,7 @@ public class PreviewAI : MonoBehaviour
             }
 
             curMoveDir.y = 0;
-            rigid.velocity = Vector3.down * 0 + this.transform.forward * curMoveSpeed;
+            rigid.velocity = this.transform.forward * curMoveSpeed;
             StopTrail();
         }
     }
