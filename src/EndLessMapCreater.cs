@@ -1,6 +1,6 @@
 /*
  * Keeps a chain of EndLessMapUnit road sections under this object, each one starting where the
- * previous one ended. TestCreate clears the old sections, builds three new ones and readies the
+ * previous one ended. StartNewRun clears the old sections, builds three new ones and readies the
  * car on the first. PassRemoveTrigger then retires a passed section and adds a new one at the end,
  * so the chain stays ahead of the car. UpdateWeather switches between a scenery change and a
  * random weather change.
@@ -77,11 +77,11 @@ public class EndLessMapCreater : MonoBehaviour
         mapRoot.Add(m_unit);
     }
     /// <summary>
-    /// Coin and diamond totals for the run, set back to zero by TestCreate.
+    /// Coin and diamond totals for the run, set back to zero by StartNewRun.
     /// </summary>
     public decimal getCoin = 0;
     public decimal getDiamond = 0;
-    public void TestCreate()
+    public void StartNewRun()
     {
         getCoin = 0;
         getDiamond = 0;

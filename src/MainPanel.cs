@@ -702,7 +702,7 @@ public class MainPanel : BasePanel
                 GameController.Instance.mapCreater.gameObject.SetActive(false);
                 EndLessMapCreater.Instance.gameObject.SetActive(true);
                 GameController.Instance.gameModel = GameModel.Infinite;
-                EndLessMapCreater.Instance.TestCreate();
+                EndLessMapCreater.Instance.StartNewRun();
                 HideMainPanel();
                 GameData.Instance.challengTimes--;
                 UIManager.Instance.GetPanel(PanelType.GamePanel).OnEnter();
